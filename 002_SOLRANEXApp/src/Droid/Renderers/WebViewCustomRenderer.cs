@@ -1,0 +1,32 @@
+using System.ComponentModel;
+using Android.Content;
+using Android.Views;
+using SOLRANEX.Forms.Android.Controls;
+using Xamarin.Forms;
+
+namespace SOLRANEX.App.Droid.Renderers
+{
+    class WebViewCustomRenderer : ExWebViewRenderer
+    {
+        public WebViewCustomRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (Control != null)
+            {
+                Control.Settings.BuiltInZoomControls = true;
+                Control.Settings.DisplayZoomControls = false;
+                Control.Settings.SetSupportZoom(true);
+                Control.Settings.AllowFileAccess = true;
+                MessagingCenter.Subscribe<object, bool>(this, "zoom", (sender1, arg) =>
+                {
+                    Control.Settings.SetSupportZoom(arg);
+                });
+
+            }
+            base.OnElementPropertyChanged(sender, e);
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using SOLRANEX.App.Shared.Views;
+using SOLRANEX.Forms.Controls;
+using SOLRANEX.Forms.MVVM.Pages;
+using System;
+using Xamarin.Forms;
+
+namespace SOLRANEX.App.Shared.Pages
+{
+    /// <summary>
+    /// Full-screen game page hosting an ExWebView with a loading view layered over it in the same
+    /// grid cell.
+    /// </summary>
+    public class GamePage : ExPage
+    {
+        #region BindableProperties
+        public static readonly BindableProperty BackCommandProperty = BindableProperty.Create(
+            propertyName: "BackCommand",
+            returnType: typeof(Command),
+            declaringType: typeof(GamePage),
+            defaultValue: default(Command));
+
+        public Xamarin.Forms.Command BackCommand
+        {
+            get { return (Xamarin.Forms.Command)GetValue(BackCommandProperty); }
+            set { SetValue(BackCommandProperty, value); }
+        }
+        #endregion
+
+        #region View
+
+        private GameLoadingView _GameLoadingView;
+        private Grid _Layout;
+        private ExWebView _WebView = null;
+
+        #endregion
+
+        #region Constructors
+        public GamePage()
+        {
+
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            BackgroundColor = AppConfig.BackgroundColor;
+            BackgroundImageSource = "game_base_background.png";
+
+            // BackCommand is taken from the view model, but the system back button is swallowed
+            // below, so leaving the page depends on that command or the game content.
+            this.SetBinding(BackCommandProperty, new Binding("BackCommand"));
+
+            _WebView = new ExWebView();
+            _WebView.SetBinding(SOLRANEX.Forms.Controls.ExWebView.EvalRequesterProperty, "GameRequester");
+            _WebView.SetBinding(SOLRANEX.Forms.Controls.ExWebView.NavigatedCommandProperty, nameof(SOLRANEX.Forms.Controls.ExWebView.NavigatedCommand));
+            _WebView.SetBinding(SOLRANEX.Forms.Controls.ExWebView.RecievedCommandProperty, "RecievedCommand");
+            _WebView.SetBinding(SOLRANEX.Forms.Controls.ExWebView.SourceProperty, nameof(SOLRANEX.Forms.Controls.ExWebView.Source));
+
+            _GameLoadingView = new GameLoadingView();
+            // The loading view sits above the web view in the grid and is shown while IsLoading is
+            // true, which covers the game until it has loaded.
+            _GameLoadingView.SetBinding(VisualElement.IsVisibleProperty, nameof(SOLRANEX.Forms.Controls.ExWebView.IsLoading), BindingMode.Default);
+
+            _Layout = new Grid()
+            {
+                Children =
+                {
+                    _WebView,
+                    _GameLoadingView
+                },
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Content = _Layout;
+
+
+            // App sleep and resume replay the disappear and appear lifecycle, so hardware
+            // acceleration is set again on return. These handlers are never removed, so every
+            // instance stays subscribed to the app events.
+            App.Instance.OnSleepEvent += (object sender, EventArgs e) =>
+            {
+                OnDisappearing();
+            };
+            App.Instance.OnResumeEvent += (object sender, EventArgs e) =>
+            {
+                OnAppearing();
+            };
+        }
+        #endregion
+
+        #region Helpers
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            try
+            {
+                if (this != null)
+                {
+                    // Turning on hardware acceleration can throw on some devices. Any failure is
+                    // swallowed so the page still appears.
+                    _WebView?.SetAndroidAcceleration(true);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+        }
+
+        /// <summary>
+        /// Returning true consumes the hardware back button, so it never leaves this page.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return true;
+        }
+        #endregion
+
+    }
+}
