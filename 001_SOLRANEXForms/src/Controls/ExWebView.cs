@@ -92,6 +92,18 @@ namespace SOLRANEX.Forms.Controls
       get { return (bool)GetValue(CanGoForwardProperty); }
     }
 
+    /// <summary>
+    /// True from SendNavigating until SendNavigated.
+    /// </summary>
+    public static readonly BindableProperty IsLoadingProperty =
+      BindableProperty.Create("IsLoading", typeof(bool), typeof(ExWebView), default(bool));
+
+    public bool IsLoading
+    {
+      get { return (bool)GetValue(IsLoadingProperty); }
+      set { SetValue(IsLoadingProperty, value); }
+    }
+
     public EvalRequester EvalRequester
     {
       get { return (EvalRequester)GetValue(EvalRequesterProperty); }
@@ -255,6 +267,7 @@ namespace SOLRANEX.Forms.Controls
     /// </summary>
     public void SendNavigated(WebNavigatedEventArgs args)
     {
+      IsLoading = false;
       Navigated?.Invoke(this, args);
 
       if (NavigatedCommand != null && NavigatedCommand.CanExecute(args))
@@ -263,6 +276,7 @@ namespace SOLRANEX.Forms.Controls
 
     public void SendNavigating(WebNavigatingEventArgs args)
     {
+      IsLoading = true;
       Navigating?.Invoke(this, args);
 
       if (NavigatingCommand != null && NavigatingCommand.CanExecute(args))

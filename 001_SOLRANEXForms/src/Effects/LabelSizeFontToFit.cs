@@ -1,5 +1,3 @@
-using SOLRANEX.Forms.MVVM.Controls.Core;
-
 namespace SOLRANEX.Forms.Effects
 {
 	/// <summary>

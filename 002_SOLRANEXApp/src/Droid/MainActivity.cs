@@ -121,8 +121,10 @@ namespace SOLRANEX.App.Droid
 
             if (isLive)
             {
-                applicationService.SetValue("BaseUrl", "https://portal.example/")
-                    .SetValue("ApiUrl", "https://portal.example/api.php/")
+                // PORTAL_URL, when set, points the app at another portal, e.g. http://127.0.0.1:5080/.
+                var portalUrl = System.Environment.GetEnvironmentVariable("PORTAL_URL") ?? "https://portal.example/";
+                applicationService.SetValue("BaseUrl", portalUrl)
+                    .SetValue("ApiUrl", portalUrl + "api.php/")
                     .SetValue("FlurryKey", "YOUR_FLURRY_KEY")
                     .SetApplicationState(ApplicationState.Live);
             }

@@ -11,5 +11,19 @@ namespace SOLRANEX.App.Droid
 		{
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 		}
+		
+		public partial class Layout
+		{
+			
+			// aapt resource value: 0x7f0b0000
+			public const int TabLayout = 2131427328;
+			
+			// aapt resource value: 0x7f0b0001
+			public const int ToolBar = 2131427329;
+			
+			private Layout()
+			{
+			}
+		}
 	}
 }

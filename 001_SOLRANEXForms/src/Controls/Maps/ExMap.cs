@@ -142,6 +142,7 @@ namespace SOLRANEX.Forms.Controls.Maps
                 {
                     foreach (var item in e.NewItems)
                     {
+                        Pins.Add((Pin) item);
                     }
                 }
             }

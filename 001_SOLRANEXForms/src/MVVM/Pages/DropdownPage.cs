@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 
-using SOLRANEX.Forms.MVVM.Controls.Core;
 using SOLRANEX.Core.IOC;
 using SOLRANEX.Core.Services.Device;
 

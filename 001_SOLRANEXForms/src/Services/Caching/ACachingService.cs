@@ -72,7 +72,7 @@ namespace SOLRANEX.Forms.Services.Caching
 			if (!Core.IOC.Resolver.IsSet || Core.IOC.Resolver.IsRegistered<ISerializationService>())
 			{
 				var service = Core.IOC.Resolver.Resolve<ISerializationService>();
-				_ByteSerializer = service.GetSerializer();
+				_ByteSerializer = service?.GetSerializer();
 			}
 
 			// Default to the NewtonSoft serializer if no other serializers have been registered

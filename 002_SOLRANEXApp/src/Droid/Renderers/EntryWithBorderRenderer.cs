@@ -5,6 +5,8 @@ using SOLRANEX.App.Shared.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(EntryWithBorder), typeof(SOLRANEX.App.Droid.Renderers.EntryWithBorderRenderer))]
+
 namespace SOLRANEX.App.Droid.Renderers
 {
     public class EntryWithBorderRenderer : EntryRenderer

@@ -18,6 +18,8 @@ using ApplicationData = Plugin.CurrentActivity.CrossCurrentActivity;
 using Java.Lang;
 using System.IO;
 
+[assembly: ExportRenderer(typeof(HTMLGameView), typeof(SOLRANEX.App.Droid.Renderers.HTMLGameViewRenderer))]
+
 namespace SOLRANEX.App.Droid.Renderers
 {
     public class HTMLGameWebClient : WebViewClient

@@ -3,6 +3,9 @@ using Android.Content;
 using Android.Views;
 using SOLRANEX.Forms.Android.Controls;
 using Xamarin.Forms;
+using SOLRANEX.App.Shared.Views;
+
+[assembly: ExportRenderer(typeof(WebViewCustom), typeof(SOLRANEX.App.Droid.Renderers.WebViewCustomRenderer))]
 
 namespace SOLRANEX.App.Droid.Renderers
 {

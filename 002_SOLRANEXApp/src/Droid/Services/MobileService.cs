@@ -1,13 +1,10 @@
 using System;
 using System.IO;
-using SOLRANEX.Core.Sync;
-using SOLRANEX.Forms.Services.Device;
 using Xamarin.Forms;
 using SOLRANEX.App.Droid;
 using SOLRANEX.App.Shared.Services.Ixtavan;
 using SOLRANEX.App.Shared.Services.Mobile;
 using SOLRANEX.Core.IOC;
-using SOLRANEX.Core.Services.Data;
 using SOLRANEX.Core.Services.Api;
 using SOLRANEX.Core.Services.Analytics;
 

@@ -78,7 +78,7 @@ namespace SOLRANEX.App.Shared.Pages
 
 			// The "history" parameter goes to the view model's Command, which can then tell this
 			// link apart from other callers of the same command.
-			HyperlinkText viewCoupons = new HyperlinkText()
+			Hyperlink viewCoupons = new Hyperlink()
 			{
 				CommandParameter = "history",
 				HorizontalOptions = LayoutOptions.Center,
@@ -86,7 +86,7 @@ namespace SOLRANEX.App.Shared.Pages
 				VerticalOptions = LayoutOptions.EndAndExpand,
             };
 
-            viewCoupons.SetBinding(HyperlinkText.CommandProperty, "Command");
+            viewCoupons.SetBinding(Hyperlink.CommandProperty, "Command");
 
             var onMobile = new ExLabel()
             {

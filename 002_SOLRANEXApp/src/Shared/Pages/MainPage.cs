@@ -1,19 +1,16 @@
 using System;
 using SOLRANEX.Core;
 using SOLRANEX.Core.IOC;
-using SOLRANEX.Core.Natives;
 using SOLRANEX.Forms;
 using SOLRANEX.Forms.Controls;
 using SOLRANEX.Forms.MVVM.Pages;
-using SOLRANEX.Forms.Services.Inputs.Video;
 using SOLRANEX.Forms.Services.Layout;
-using SOLRANEX.Forms.Extensions.Layouts;
 using SOLRANEX.Forms.Templates.Inputs;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using SOLRANEX.App.Shared;
 using SOLRANEX.App.Shared.Views;
 using SOLRANEX.App.Shared.Data;
+using SOLRANEX.App.Shared.ViewModels;
 
 namespace SOLRANEX.App.Shared.Pages
 {
@@ -37,7 +34,6 @@ namespace SOLRANEX.App.Shared.Pages
         Xamarin.Forms.Image _BackgroundImage;
         ExImage _BuyBtn;
        
-        BuyOnlineView _BuyView;
         RelativeLayout _Layout;
         Xamarin.Forms.Image _Logo;
         ExImage _MenuBtn;
@@ -46,7 +42,6 @@ namespace SOLRANEX.App.Shared.Pages
         ExImage _SfxBtn;
         ExLabel _Name;
         ExImage _TryBtn;
-        MenuView _MenuView;
         Label _BuildLabel;
 
         #endregion
@@ -78,40 +73,40 @@ namespace SOLRANEX.App.Shared.Pages
                 };
                 // The binding path is resolved against the page's BindingContext, so that context
                 // needs a Name property for the label to show text.
-                _Name.SetBinding(Label.TextProperty, nameof(MainPageViewModel.Name));
+                _Name.SetBinding(Label.TextProperty, nameof(RootPageViewModel.Name));
 
             // The parameter carries Target "master" with Data "show", which keeps it apart from
             // the three game buttons that share the same command with Target "main".
             _MenuBtn = new ExImage() { CommandParameter = new MasterItem() { Data = "show", Target = "master" }, Source = "splash_menu.png", VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.FillAndExpand };
-            _MenuBtn.SetBinding(ExImage.CommandProperty, nameof(MainPageViewModel.MenuCommand));
+            _MenuBtn.SetBinding(ExImage.CommandProperty, nameof(RootPageViewModel.MenuCommand));
 
             _Logo = new Xamarin.Forms.Image() { Aspect = Aspect.AspectFit, Source = LOGO_FILENAME };
             _PrizeBtn = new ExImage() { CommandParameter = new MasterItem() { Data = "play_for_prizes", Target = "main" }, Source = "Play_For_Prizes.png" };
-            _PrizeBtn.SetBinding(ExImage.CommandProperty, nameof(MainPageViewModel.MenuCommand));
+            _PrizeBtn.SetBinding(ExImage.CommandProperty, nameof(RootPageViewModel.MenuCommand));
 
             _TryBtn = new ExImage() { CommandParameter = new MasterItem() { Data = "try_it", Target = "main" }, Source = "Try_It_Button.png" };
-            _TryBtn.SetBinding(ExImage.CommandProperty, nameof(MainPageViewModel.MenuCommand));
+            _TryBtn.SetBinding(ExImage.CommandProperty, nameof(RootPageViewModel.MenuCommand));
 
             _BuyBtn = new ExImage() { CommandParameter = new MasterItem() { Data = "buy_online", Target = "main" }, Source = "Buy_Online.png" };
-            _BuyBtn.SetBinding(ExImage.CommandProperty, nameof(MainPageViewModel.MenuCommand));
+            _BuyBtn.SetBinding(ExImage.CommandProperty, nameof(RootPageViewModel.MenuCommand));
 
 
             // Sfx and Music both bind to ToggleSoundCommand, so this string parameter is the only
             // thing that tells the two toggles apart.
             _SfxBtn = new ExImage() { CommandParameter = "Sfx" };
 
-            _SfxBtn.SetBinding(ExImage.SourceProperty, nameof(MainPageViewModel.SfxImageSource));
-            _SfxBtn.SetBinding(ExImage.CommandProperty, nameof(MainPageViewModel.ToggleSoundCommand));
+            _SfxBtn.SetBinding(ExImage.SourceProperty, nameof(RootPageViewModel.SfxImageSource));
+            _SfxBtn.SetBinding(ExImage.CommandProperty, nameof(RootPageViewModel.ToggleSoundCommand));
 
             _MusicBtn = new ExImage() { CommandParameter = "Music" };
-            _MusicBtn.SetBinding(ExImage.SourceProperty, nameof(MainPageViewModel.MusicImageSource));
-            _MusicBtn.SetBinding(ExImage.CommandProperty, nameof(MainPageViewModel.ToggleSoundCommand));
+            _MusicBtn.SetBinding(ExImage.SourceProperty, nameof(RootPageViewModel.MusicImageSource));
+            _MusicBtn.SetBinding(ExImage.CommandProperty, nameof(RootPageViewModel.ToggleSoundCommand));
 
 
             _Ad = new ImageAd() { IndicatorColor = Color.White, Aspect = Aspect.Fill };
-            _Ad.SetBinding(ImageAd.SourceProperty, nameof(MainPageViewModel.AdInfo));
-            _Ad.SetBinding(ImageAd.IsLoadingProperty, nameof(MainPageViewModel.IsAdLoading));
-            _Ad.SetBinding(ImageAd.CommandProperty, nameof(MainPageViewModel.AdClickCommand));
+            _Ad.SetBinding(ImageAd.SourceProperty, nameof(RootPageViewModel.AdInfo));
+            _Ad.SetBinding(ImageAd.IsLoadingProperty, nameof(RootPageViewModel.IsAdLoading));
+            _Ad.SetBinding(ImageAd.CommandProperty, nameof(RootPageViewModel.AdClickCommand));
 
                 //Add children to main layout
                 _Layout.Children.Add(_Name,

@@ -35,7 +35,7 @@ namespace SOLRANEX.App.Shared.Pages
             // The plain string paths for the items and IsLoading are not checked against the view
             // model when the code is built, unlike the nameof path used for MenuCommand.
             _Body.SetBinding(ListView.ItemsSourceProperty, "MenuItems");
-            _Body.SetBinding(ExListView.ItemTappedCommandProperty, nameof(MasterPageViewModel.MenuCommand));
+            _Body.SetBinding(ExListView.ItemTappedCommandProperty, nameof(ViewModels.RootPageViewModel.MenuCommand));
             _Body.SetBinding(ExListView.IsLoadingProperty, "IsLoading");
 
             this.Content = _Body;

@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using WebNavigatedEventArgs = SOLRANEX.Forms.Data.Web.WebNavigatedEventArgs;
+using WebNavigationEventArgs = SOLRANEX.Forms.Data.Web.WebNavigationEventArgs;
 
 namespace SOLRANEX.App.Shared.Pages
 {

@@ -1,7 +1,5 @@
 using SOLRANEX.Forms.Controls;
-using SOLRANEX.Forms.Controls.Dialogs;
 using SOLRANEX.Forms.MVVM.Pages;
-using SOLRANEX.Forms.MVVM.Views;
 using SOLRANEX.Forms.Templates.ContentViews.RichTextViews;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -9,8 +7,8 @@ using Xamarin.Forms;
 namespace SOLRANEX.App.Shared.Pages
 {
     /// <summary>
-    /// Shows markup text bound from the view model's "Text" inside a scroll view, with a loading
-    /// overlay bound to "IsLoading".
+    /// Shows markup text bound from the view model's "TextProperty" inside a scroll view, with a
+    /// loading overlay bound to "IsLoading".
     /// </summary>
     public class RichContentPage : ExPage
     {
@@ -38,7 +36,7 @@ namespace SOLRANEX.App.Shared.Pages
                     TableHeaderTextColor = Color.Black,
                 }
             };
-            _RichTextView.SetBinding(RichTextView.TextProperty, "Text");
+            _RichTextView.SetBinding(RichTextView.TextProperty, "TextProperty");
 
             var scrollView = new ScrollView
             {

@@ -10,11 +10,6 @@ using SOLRANEX.Core.Services.Support;
 
 namespace SOLRANEX.App.Shared.Services
 {
-    public interface IForgotPasswordService : ISupportService
-    {
-        Task<ApiResult> ForgotPasswordCall(string username);
-    }
-
     public class ForgotPasswordService : AApiService, IForgotPasswordService
     {
         public override Type IService => typeof(IForgotPasswordService);

@@ -13,14 +13,6 @@ using SOLRANEX.App.Shared.Data;
 
 namespace SOLRANEX.App.Shared.Services
 {
-    public interface IMIService : ISupportService
-    {
-        Task<ApiResult<JObject>> CheckThrottle();
-        Task<ApiResult<JObject>> CheckGameNumber(string gameNum);
-
-        Task<string> GetContent(string aliasName);
-    }
-
     public class MIService : AApiService, IMIService
     {
         public override Type IService => typeof(IMIService);

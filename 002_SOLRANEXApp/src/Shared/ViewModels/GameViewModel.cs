@@ -12,11 +12,11 @@ using SOLRANEX.Core.Services.Game;
 using SOLRANEX.Core.Services.Game.InteractiveGames;
 using SOLRANEX.Forms;
 using SOLRANEX.Forms.Data;
-using SOLRANEX.Forms.MVVM.Engine;
 using SOLRANEX.Forms.MVVM.ViewModels;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Essentials;
+using JavascriptResponse = SOLRANEX.Forms.Data.JavascriptResponse;
 
 namespace SOLRANEX.App.Shared.ViewModels
 {

@@ -19,6 +19,7 @@ using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 
 using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
+using WebNavigatedEventArgs = SOLRANEX.Forms.Data.Web.WebNavigatedEventArgs;
 
 namespace SOLRANEX.App.Shared.ViewModels
 {

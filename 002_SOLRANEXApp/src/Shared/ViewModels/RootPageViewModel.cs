@@ -18,7 +18,6 @@ using SOLRANEX.Core.Collections;
 using SOLRANEX.Core.Services.Caching;
 
 using SOLRANEX.Forms;
-using SOLRANEX.Forms.MVVM.Interactivity;
 using SOLRANEX.Forms.MVVM.ViewModels;
 using SOLRANEX.Forms.MVVM;
 

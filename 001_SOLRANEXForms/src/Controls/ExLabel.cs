@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace SOLRANEX.Forms.Controls
+{
+    /// <summary>
+    /// The library's label. It adds nothing to Label.
+    /// </summary>
+    public class ExLabel : Label
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SOLRANEX.Core.Services.Serialization
+{
+    /// <summary>
+    /// A JSON serializer working on strings and on (UTF-8) bytes.
+    /// </summary>
+    public interface IJsonSerializer : IStringSerializer, IByteSerializer
+    {
+    }
+}

@@ -1,0 +1,114 @@
+// Stand-in for the Flurry Analytics Android binding (not served on NuGet here): FlurryAgent keeps its settings,
+// sessions and events.
+using System.Collections.Generic;
+using Android.Content;
+using Android.Util;
+
+namespace Flurry.Analytics
+{
+    public static class FlurryAgent
+    {
+        public static bool LogEnabled { get; private set; }
+
+        public static bool LogEvents { get; private set; }
+
+        public static LogPriority LogLevel { get; private set; } = LogPriority.Warn;
+
+        /// <summary>
+        /// The API key given to Init, null before.
+        /// </summary>
+        public static string ApiKey { get; private set; }
+
+        /// <summary>
+        /// True between OnStartSession and OnEndSession.
+        /// </summary>
+        public static bool IsSessionActive { get; private set; }
+
+        /// <summary>
+        /// Every event logged, in order.
+        /// </summary>
+        public static List<FlurryEvent> Events { get; } = new List<FlurryEvent>();
+
+        /// <summary>
+        /// The ids of the timed events ended, in order.
+        /// </summary>
+        public static List<string> EndedTimedEvents { get; } = new List<string>();
+
+        public static void SetLogEnabled(bool isEnabled)
+        {
+            LogEnabled = isEnabled;
+        }
+
+        public static void SetLogEvents(bool logEvents)
+        {
+            LogEvents = logEvents;
+        }
+
+        public static void SetLogLevel(LogPriority logLevel)
+        {
+            LogLevel = logLevel;
+        }
+
+        public static void Init(Context context, string apiKey)
+        {
+            ApiKey = apiKey;
+        }
+
+        public static void OnStartSession(Context context)
+        {
+            IsSessionActive = true;
+        }
+
+        public static void OnEndSession(Context context)
+        {
+            IsSessionActive = false;
+        }
+
+        public static void LogEvent(string eventId)
+        {
+            LogEvent(eventId, null, false);
+        }
+
+        public static void LogEvent(string eventId, bool timed)
+        {
+            LogEvent(eventId, null, timed);
+        }
+
+        public static void LogEvent(string eventId, IDictionary<string, string> parameters)
+        {
+            LogEvent(eventId, parameters, false);
+        }
+
+        public static void LogEvent(string eventId, IDictionary<string, string> parameters, bool timed)
+        {
+            lock (Events)
+            {
+                Events.Add(new FlurryEvent(eventId, parameters == null ? null : new Dictionary<string, string>(parameters), timed));
+            }
+        }
+
+        public static void EndTimedEvent(string eventId)
+        {
+            lock (EndedTimedEvents)
+            {
+                EndedTimedEvents.Add(eventId);
+            }
+        }
+    }
+
+    public class FlurryEvent
+    {
+        public FlurryEvent(string id, IDictionary<string, string> parameters, bool timed)
+        {
+            Id = id;
+            Parameters = parameters;
+            Timed = timed;
+        }
+
+        public string Id { get; }
+
+        public IDictionary<string, string> Parameters { get; }
+
+        public bool Timed { get; }
+    }
+}
