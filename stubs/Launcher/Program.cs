@@ -35,7 +35,9 @@ void Show(object sender, EventArgs e)
 }
 void PrintValue(object sender, PropertyChangedEventArgs e)
 {
-    Console.WriteLine($"  {e.PropertyName} = {sender.GetType().GetProperty(e.PropertyName)?.GetValue(sender)}");
+    var value = sender.GetType().GetProperty(e.PropertyName)?.GetValue(sender);
+    var text = value == null || value is string || value.GetType().IsPrimitive ? value : Newtonsoft.Json.JsonConvert.SerializeObject(value);
+    Console.WriteLine($"  {e.PropertyName} = {text}");
 }
 if (Application.Current.MainPage is NavigationPage main)
 {

@@ -131,7 +131,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public IIsolatedStorageFile GetUserStoreForApplication()
         {
-            throw new NotSupportedException("No isolated storage in the Android stand-in");
+            return new IsolatedStorage();
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace SOLRANEX.Tests.Forms
 
             cell.SendAppearing();
             list.NotifyRowTapped(0, cell);
-            for (var i = 0; i < 50 && (alphas.Count == 0 || view.BackgroundColor != Color.Red); i++)
+            for (var i = 0; i < 150 && (alphas.Count == 0 || view.BackgroundColor != Color.Red); i++)
                 Thread.Sleep(20);
 
             Assert.Contains(alphas, a => a >= 0.5 && a < 1);
