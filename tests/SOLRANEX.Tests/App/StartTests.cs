@@ -33,7 +33,7 @@ namespace SOLRANEX.Tests.App
             Assert.NotNull(Resolver.Resolve<IUserService>());
             Assert.Equal(3, Resolver.ResolveAll<IAnalyticsService>().Count(s => s.GetType().Assembly == typeof(MainActivity).Assembly));
 
-            await AppFixture.Until(() => AppFixture.Root.AdInfo != null);
+            await AppFixture.Until(() => AppFixture.Root.AdInfo != null && AppFixture.Root.BuyAdInfo != null);
             Assert.StartsWith(Resolver.Resolve<SOLRANEX.Core.Services.Application.IApplicationService>().RetrieveValue<string>("BaseUrl") + "ads/", AppFixture.Root.AdInfo.Image);
             Assert.NotNull(AppFixture.Root.BuyAdInfo);
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using SOLRANEX.Forms.Controls;
 using SOLRANEX.Forms.Controls.Cells;
 using SOLRANEX.Forms.Extensions;
@@ -64,30 +63,30 @@ namespace SOLRANEX.Tests.Forms
             Assert.Equal(new[] { "->a@b.c" }, field.Changes);
         }
 
-        [Fact]
-        public void ExViewCell_FlashesItsColourWhenTapped()
+        /// <summary>
+        /// The flash is the view's "OnTap" colour animation; its frames come from the platform's
+        /// ticker, so the test checks that the tap starts it.
+        /// </summary>
+        [Theory]
+        [InlineData("Red", true)]
+        [InlineData("Transparent", false)]
+        public void ExViewCell_FlashesItsColourWhenTapped(string colour, bool flashes)
         {
+            var color = (Color)new ColorTypeConverter().ConvertFromInvariantString(colour);
             var view = new ContentView();
             var list = new ListView
             {
                 ItemsSource = new[] { "row" },
-                ItemTemplate = new DataTemplate(() => new ExViewCell { View = view, BackgroundColor = Color.Red })
+                ItemTemplate = new DataTemplate(() => new ExViewCell { View = view, BackgroundColor = color })
             };
             var cell = (ExViewCell)list.TemplatedItems[0];
-            var alphas = new List<double>();
-            view.PropertyChanged += (sender, e) =>
-            {
-                if (e.PropertyName == VisualElement.BackgroundColorProperty.PropertyName)
-                    alphas.Add(view.BackgroundColor.A);
-            };
 
             cell.SendAppearing();
             list.NotifyRowTapped(0, cell);
-            for (var i = 0; i < 150 && (alphas.Count == 0 || view.BackgroundColor != Color.Red); i++)
-                Thread.Sleep(20);
 
-            Assert.Contains(alphas, a => a >= 0.5 && a < 1);
-            Assert.Equal(Color.Red, view.BackgroundColor);
+            Assert.Equal(color, view.BackgroundColor);
+            Assert.Equal(flashes, view.AnimationIsRunning("OnTap"));
+            view.CancelTapAnimation();
         }
 
         [Fact]

@@ -207,10 +207,8 @@ namespace SOLRANEX.App.Shared.Pages
 
         ~LoginPage()
         {
-            _LoadingView.Content = null;
             _LoadingView = null;
 
-            _Layout.Children.Clear();
             _Layout = null;
             _EmailEntry = null;
             _EmailLabel = null;

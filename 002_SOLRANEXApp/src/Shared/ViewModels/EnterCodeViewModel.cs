@@ -437,7 +437,7 @@ namespace SOLRANEX.App.Shared.ViewModels
                             if (linkText.Contains("account locked"))
                             {
                                 
-                                title = "Locked Account";
+                                title = heading = "Locked Account";
                                 EntryCommand.ChangeCanExecute();
                                 AccountIsUnlocked = false;
                                 SubmitButtonEnabled = false;
