@@ -146,14 +146,13 @@ namespace SOLRANEX.Tests.App
             // Submit waits for a 3-digit number and a 10-character code.
             var entries = StartTests.Tree(page).OfType<EntryWithBorder>().ToList();
             var code = PortalFixture.Code(2);
-            entries[0].Text = "34";
             entries[1].Text = code;
+            entries[0].Text = "34";
             Assert.False(submit.IsEnabled);
             entries[0].Text = "343";
+            Assert.True(submit.IsEnabled);
             entries[1].Text = code.Substring(0, 9);
             Assert.False(submit.IsEnabled);
-            entries[1].Text = code;
-            Assert.True(submit.IsEnabled);
 
             await Enter(page, "343", code);
             Assert.Equal("Success!", AppFixture.Alerts.Last().Title);
@@ -207,7 +206,7 @@ namespace SOLRANEX.Tests.App
                 else
                 {
                     AppFixture.Root.MenuCommand.Execute(AppFixture.Root.MenuItems.Single(i => i.Text == "Logout"));
-                    await AppFixture.Until(() => AppFixture.Alerts.Count > 0);
+                    await AppFixture.Until(() => AppFixture.Alerts.Count > 0 && Current is LoginPage);
                 }
                 Assert.Equal("You have been logged out.", AppFixture.Alerts.Single().Message);
                 Assert.Null(PortalServer.State(_App.Portal).PlayerOf(token));

@@ -57,9 +57,6 @@ namespace SOLRANEX.Tests.App
         public static Page New(string name, params object[] args) =>
             (Page)Activator.CreateInstance(typeof(MainPage).Assembly.GetType("SOLRANEX.App.Shared.Pages." + name), args);
 
-        /// <summary>
-        /// Runs the command a tap on the control sends.
-        /// </summary>
         public static void Tap(Element control)
         {
             var (command, parameter) = control switch
@@ -117,13 +114,13 @@ namespace SOLRANEX.Tests.App
         {
             var app = Resolver.Resolve<IApplicationService>();
             var baseUrl = app.RetrieveValue<string>("BaseUrl");
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            var down = $"http://{closed.LocalEndpoint}/";
+            closed.Stop();
             try
             {
-                app.SetValue("BaseUrl", $"http://127.0.0.1:{port}/");
+                app.SetValue("BaseUrl", down);
                 await Menu("Rules");
                 await AppFixture.Until(() => Current is MainPage && AppFixture.Alerts.Count > 0);
                 Assert.Equal("We are currently having difficulty connecting to the server. Please try again soon.", AppFixture.Alerts[0].Message);
@@ -134,9 +131,7 @@ namespace SOLRANEX.Tests.App
             }
         }
 
-        /// <summary>
-        /// Plays the page's part: the page sends a message through the web view's bridge.
-        /// </summary>
+        // Plays the page's part: a message through the web view's bridge.
         private static void Send(Page page, string name, string info) =>
             ((ExWebViewBridge)Web(page).JavascriptInterfaces[ExWebViewRenderer.BridgeName])
                 .Receive(Newtonsoft.Json.JsonConvert.SerializeObject(new { action = "page", data = new { name, info } }));
@@ -147,9 +142,9 @@ namespace SOLRANEX.Tests.App
         [InlineData("terms", "terms_of_use")]
         [InlineData("how_to_play", "how_to_play_1")]
         [InlineData("faq", "faq_1")]
-        [InlineData("feedback", null)]
-        [InlineData("history", null)]
-        public async Task PageMessage_Page_SwapsTheContentPageForItsTarget(string target, string alias)
+        [InlineData("feedback", "FeedbackPage")]
+        [InlineData("history", "AccountHistoryPage")]
+        public async Task PageMessage_Page_SwapsTheContentPageForItsTarget(string target, string expected)
         {
             await Menu("How To Play");
             var page = Current;
@@ -162,14 +157,7 @@ namespace SOLRANEX.Tests.App
             }
             Send(page, "page", target);
             await AppFixture.Until(() => AppFixture.Navigation.Navigation.NavigationStack.Count == 2 && Current != page);
-            if (alias != null)
-            {
-                await AppFixture.Until(() => Web(Current).Url?.Contains($"a={alias}&") == true);
-            }
-            else
-            {
-                Assert.True(Is(Current, target == "feedback" ? "FeedbackPage" : "AccountHistoryPage"));
-            }
+            await AppFixture.Until(() => Is(Current, expected) || Web(Current).Url?.Contains($"a={expected}&") == true);
         }
 
         [Fact]

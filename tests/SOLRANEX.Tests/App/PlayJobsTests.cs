@@ -68,7 +68,7 @@ namespace SOLRANEX.Tests.App
                 Button b => (b.Command, b.CommandParameter),
                 _ => throw new ArgumentException(control.GetType().Name)
             };
-            await AppFixture.Until(() => command.CanExecute(parameter));
+            await AppFixture.Until(() => command.CanExecute(parameter) && ((VisualElement)control).IsEnabled);
             command.Execute(parameter);
         }
 
@@ -83,6 +83,12 @@ namespace SOLRANEX.Tests.App
         /// </summary>
         private static void _Report(AndroidWebView web, string json) =>
             ((ExWebViewBridge)web.JavascriptInterfaces[ExWebViewRenderer.BridgeName]).Receive(json);
+
+        private string _GameUrl()
+        {
+            var cache = Resolver.Resolve<ICachingService>();
+            return $"{_Fixture.BaseUrl}mgame.html?g=343&music={(cache.Get("MusicToggle", true) ? 1 : 0)}&sound={(cache.Get("SfxToggle", true) ? 1 : 0)}";
+        }
 
         private static async Task<GamePage> _SignInAndOpenPrizeGame(string email, string password, int codes)
         {
@@ -107,7 +113,7 @@ namespace SOLRANEX.Tests.App
             var web = _Web(page);
             var first = vm.Current;
             var cache = Resolver.Resolve<ICachingService>();
-            Assert.Equal($"{_Fixture.BaseUrl}mgame.html?g=343&music={(cache.Get("MusicToggle", true) ? 1 : 0)}&sound={(cache.Get("SfxToggle", true) ? 1 : 0)}", web.Url);
+            Assert.Equal(_GameUrl(), web.Url);
             Assert.False(first.Fun);
 
             _Report(web, "{\"action\":\"onGameEngineReady\"}");
@@ -163,7 +169,7 @@ namespace SOLRANEX.Tests.App
             var vm = (GameViewModel)page.BindingContext;
             var web = _Web(page);
             Assert.True(vm.Current.Fun);
-            Assert.StartsWith($"{_Fixture.BaseUrl}mgame.html?g=343&music=", web.Url);
+            Assert.Equal(_GameUrl(), web.Url);
             _Report(web, "{\"action\":\"onGameEngineReady\"}");
             _Report(web, "{\"action\":\"onGameUIReady\"}");
             await AppFixture.Until(() => !vm.IsLoading && web.Scripts.Contains($"SolranexInterface.game.start({vm.Current.ToJson()});"));
@@ -174,6 +180,23 @@ namespace SOLRANEX.Tests.App
             _Report(web, "{\"action\":\"onGameExit\"}");
             await AppFixture.Until(() => Current is MainPage);
             Assert.Empty(AppFixture.Alerts);
+        }
+
+        [Fact]
+        public async Task TryIt_WhenTheGamePageFailsToLoad_LeavesTheGame()
+        {
+            var settings = Resolver.Resolve<SOLRANEX.Core.Services.Application.IApplicationService>();
+            settings.SetValue("BaseUrl", "http://127.0.0.1:1/");
+            try
+            {
+                await _TapMain("try_it");
+                await AppFixture.Until(() => Current is GamePage);
+                await AppFixture.Until(() => Current is MainPage);
+            }
+            finally
+            {
+                settings.SetValue("BaseUrl", _Fixture.BaseUrl);
+            }
         }
 
         [Theory]
@@ -198,7 +221,12 @@ namespace SOLRANEX.Tests.App
             }
             else
             {
+                // Left behind, the game page must not fetch again when the app resumes.
                 await AppFixture.Until(() => Current is MainPage);
+                await Resolver.Resolve<IUserService>().UnAuthenticate(false);
+                _Fixture.Activity.PerformPause();
+                _Fixture.Activity.PerformResume();
+                Assert.Single(AppFixture.Alerts);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -207,6 +208,10 @@ namespace SOLRANEX.Tests.App
             _Fixture.Activity.PerformResume();
             Assert.True(FlurryAgent.IsSessionActive);
 
+            // The rows are in the app's SQLite file in its personal folder (under the fixture's fresh home).
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            Assert.StartsWith(Environment.GetEnvironmentVariable("HOME"), folder);
+            Assert.True(File.Exists(Path.Combine(folder, "MIBingoLogs.db3")));
             var rows = mobile.All().Skip(before).ToList();
             Assert.Equal(new[] { "OnSleep", "OnResume" }, rows.Select(r => r.EventKey));
             Assert.All(rows, r => Assert.Equal(mobile.SessionID, r.SessionID));

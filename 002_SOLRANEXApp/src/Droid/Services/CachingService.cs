@@ -10,7 +10,7 @@ namespace SOLRANEX.App.Droid.Services
     public class CachingService : ACachingService
     {
         public CachingService()
-            : base(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "cache.db3"))
+            : base(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "cache.db3"))
         {
         }
     }

@@ -17,7 +17,7 @@ namespace SOLRANEX.App.Droid.Services
         #region Protected Methods
         protected override string DatabasePath(string filename)
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), filename);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), filename);
         }
         #endregion
     }

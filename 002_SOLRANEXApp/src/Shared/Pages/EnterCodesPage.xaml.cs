@@ -315,12 +315,13 @@ namespace SOLRANEX.App.Shared.Pages
 
 	   private void _EntryTextChangedGameNumber(object sender, TextChangedEventArgs e)
 	   {
+		   _PlayNow.IsEnabled = CheckPlayFocus();
+		   _SubmitBtn.IsEnabled = CheckSubmitFocus();
 		   if (!(sender is Entry entry)) return;
 		   if(e.NewTextValue == null) return;
 
-		   // This follows the same trimming pattern as the entry code, with a limit of 3. It does
-		   // not update the Play or Submit state; that only happens on focus changes or when the
-		   // entry code is edited.
+		   // This follows the same trimming pattern and button updates as the entry code, with a
+		   // limit of 3.
 		   var text = entry.Text.ToUpper();
 		   if (text.Length > 3)
 		   {

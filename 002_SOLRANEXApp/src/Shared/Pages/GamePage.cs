@@ -2,6 +2,7 @@ using SOLRANEX.App.Shared.Views;
 using SOLRANEX.Forms.Controls;
 using SOLRANEX.Forms.MVVM.Pages;
 using System;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace SOLRANEX.App.Shared.Pages
@@ -43,8 +44,7 @@ namespace SOLRANEX.App.Shared.Pages
             BackgroundColor = AppConfig.BackgroundColor;
             BackgroundImageSource = "game_base_background.png";
 
-            // BackCommand is taken from the view model, but the system back button is swallowed
-            // below, so leaving the page depends on that command or the game content.
+            // BackCommand is taken from the view model; the system back button runs it below.
             this.SetBinding(BackCommandProperty, new Binding("BackCommand"));
 
             _WebView = new ExWebView();
@@ -72,15 +72,17 @@ namespace SOLRANEX.App.Shared.Pages
 
 
             // App sleep and resume replay the disappear and appear lifecycle, so hardware
-            // acceleration is set again on return. These handlers are never removed, so every
-            // instance stays subscribed to the app events.
+            // acceleration is set again on return. These handlers are never removed, so they act
+            // only while this page is the one shown.
             App.Instance.OnSleepEvent += (object sender, EventArgs e) =>
             {
-                OnDisappearing();
+                if (App.Instance.MainPage.Navigation.NavigationStack.LastOrDefault() == this)
+                    OnDisappearing();
             };
             App.Instance.OnResumeEvent += (object sender, EventArgs e) =>
             {
-                OnAppearing();
+                if (App.Instance.MainPage.Navigation.NavigationStack.LastOrDefault() == this)
+                    OnAppearing();
             };
         }
         #endregion
@@ -109,10 +111,11 @@ namespace SOLRANEX.App.Shared.Pages
         }
 
         /// <summary>
-        /// Returning true consumes the hardware back button, so it never leaves this page.
+        /// The hardware back button runs BackCommand and is consumed, so the game decides how to leave.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
+            BackCommand?.Execute(null);
             return true;
         }
         #endregion

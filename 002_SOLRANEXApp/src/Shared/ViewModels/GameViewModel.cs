@@ -17,6 +17,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using JavascriptResponse = SOLRANEX.Forms.Data.JavascriptResponse;
+using WebNavigatedEventArgs = SOLRANEX.Forms.Data.Web.WebNavigatedEventArgs;
 
 namespace SOLRANEX.App.Shared.ViewModels
 {
@@ -36,7 +37,7 @@ namespace SOLRANEX.App.Shared.ViewModels
 		private int _GameId;
 		private bool _GameStarted;
 		private GameRequester _GameRequester;
-		private Command<bool> _NavigatedCommand;
+		private Command<WebNavigatedEventArgs> _NavigatedCommand;
 		private Command _NextCommand;
 		private Command _PreviousCommand;
 		private Command<JavascriptResponse> _RecievedCommand;
@@ -95,7 +96,7 @@ namespace SOLRANEX.App.Shared.ViewModels
 			set => SetProperty(ref _GameRequester, value);
 		}
 
-		public Command<bool> NavigatedCommand => _NavigatedCommand ?? (_NavigatedCommand = new Command<bool>(Navigated));
+		public Command<WebNavigatedEventArgs> NavigatedCommand => _NavigatedCommand ?? (_NavigatedCommand = new Command<WebNavigatedEventArgs>(e => Navigated(e.Result == WebNavigationResult.Success)));
 
 		public Command<JavascriptResponse> RecievedCommand => _RecievedCommand ?? (_RecievedCommand = new Command<JavascriptResponse>(Recieved));
 
