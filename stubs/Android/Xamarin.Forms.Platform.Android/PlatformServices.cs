@@ -13,16 +13,23 @@ using Xamarin.Forms.Internals;
 namespace Xamarin.Forms.Platform.Android
 {
     /// <summary>
-    /// There is no UI thread: work sent to the main thread runs at once on the caller's thread, and
-    /// timers fire on the thread pool.
+    /// There is no UI thread: work sent to the main thread runs at once on the caller's thread, one
+    /// caller at a time, and timers fire on the thread pool.
     /// </summary>
     internal class AndroidPlatformServices : IPlatformServices
     {
         private static readonly HttpClient _Http = new HttpClient();
 
+        /// <summary>
+        /// Held while main-thread work or an animation frame runs. Xamarin.Forms keeps its animations
+        /// in unlocked static tables that only the UI thread may touch, so callers and the ticker take
+        /// turns on this lock.
+        /// </summary>
+        internal static readonly object MainThread = new object();
+
         public bool IsInvokeRequired
         {
-            get { return false; }
+            get { return !Monitor.IsEntered(MainThread); }
         }
 
         public string RuntimePlatform
@@ -37,7 +44,10 @@ namespace Xamarin.Forms.Platform.Android
 
         public void BeginInvokeOnMainThread(Action action)
         {
-            action();
+            lock (MainThread)
+            {
+                action();
+            }
         }
 
         public Ticker CreateTicker()
@@ -168,11 +178,11 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>
-    /// Drives Xamarin.Forms animations from a 60 Hz thread-pool timer.
+    /// Drives Xamarin.Forms animations from a 60 Hz thread-pool timer, on the main thread.
     /// </summary>
     internal class AndroidTicker : Ticker
     {
-        private readonly object _Lock = new object();
+        private readonly object _Lock = AndroidPlatformServices.MainThread;
         private Timer _Timer;
 
         public override int Insert(Func<long, bool> timeout)
