@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Services;
@@ -113,7 +114,7 @@ namespace SOLRANEX.Tests.App
             var web = _Web(page);
             var first = vm.Current;
             var cache = Resolver.Resolve<ICachingService>();
-            Assert.Equal(_GameUrl(), web.Url);
+            await AppFixture.Until(() => web.Url == _GameUrl());
             Assert.False(first.Fun);
 
             _Report(web, "{\"action\":\"onGameEngineReady\"}");
@@ -169,7 +170,7 @@ namespace SOLRANEX.Tests.App
             var vm = (GameViewModel)page.BindingContext;
             var web = _Web(page);
             Assert.True(vm.Current.Fun);
-            Assert.Equal(_GameUrl(), web.Url);
+            await AppFixture.Until(() => web.Url == _GameUrl());
             _Report(web, "{\"action\":\"onGameEngineReady\"}");
             _Report(web, "{\"action\":\"onGameUIReady\"}");
             await AppFixture.Until(() => !vm.IsLoading && web.Scripts.Contains($"SolranexInterface.game.start({vm.Current.ToJson()});"));
@@ -187,14 +188,17 @@ namespace SOLRANEX.Tests.App
         {
             var settings = Resolver.Resolve<SOLRANEX.Core.Services.Application.IApplicationService>();
             settings.SetValue("BaseUrl", "http://127.0.0.1:1/");
+            var pushed = new List<Page>();
+            EventHandler<NavigationEventArgs> onPushed = (sender, e) => pushed.Add(e.Page);
+            AppFixture.Navigation.Pushed += onPushed;
             try
             {
                 await _TapMain("try_it");
-                await AppFixture.Until(() => Current is GamePage);
-                await AppFixture.Until(() => Current is MainPage);
+                await AppFixture.Until(() => pushed.Any(p => p is GamePage) && Current is MainPage);
             }
             finally
             {
+                AppFixture.Navigation.Pushed -= onPushed;
                 settings.SetValue("BaseUrl", _Fixture.BaseUrl);
             }
         }
