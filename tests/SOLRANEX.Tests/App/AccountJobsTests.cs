@@ -14,6 +14,7 @@ using SOLRANEX.Forms.Controls;
 using SOLRANEX.Tests.Portal;
 using Xamarin.Forms;
 using Xunit;
+using static SOLRANEX.Tests.App.AppFixture;
 
 namespace SOLRANEX.Tests.App
 {
@@ -32,20 +33,9 @@ namespace SOLRANEX.Tests.App
 
         private static IUserService Users => Resolver.Resolve<IUserService>();
 
-        private static Page Current => AppFixture.Navigation.CurrentPage;
-
         /// <summary>
         /// Runs a control's bound Command with its CommandParameter, as a tap does.
         /// </summary>
-        private static void Tap(Element control)
-        {
-            var type = control.GetType();
-            var command = (System.Windows.Input.ICommand)type.GetProperty("Command").GetValue(control);
-            var parameter = type.GetProperty("CommandParameter").GetValue(control);
-            Assert.True(command.CanExecute(parameter));
-            command.Execute(parameter);
-        }
-
         private static T Find<T>(Page page, Func<T, bool> match) where T : Element =>
             StartTests.Tree(page).OfType<T>().Single(match);
 
@@ -78,20 +68,6 @@ namespace SOLRANEX.Tests.App
         public Task InitializeAsync() => Reset();
 
         public Task DisposeAsync() => Reset();
-
-        private static async Task Reset()
-        {
-            if (Users.Authenticated)
-            {
-                await Users.UnAuthenticate(false);
-            }
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                await PopupNavigation.Instance.PopAllAsync(false);
-            }
-            await AppFixture.Navigation.PopToRootAsync(false);
-            AppFixture.Alerts.Clear();
-        }
 
         [Fact]
         public async Task PlayForPrizes_SignedOut_LogsInThenOpensEnterCodes()

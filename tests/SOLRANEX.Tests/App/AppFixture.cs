@@ -6,8 +6,13 @@ using System.Threading.Tasks;
 using Bundle = Android.OS.Bundle;
 using Microsoft.AspNetCore.Builder;
 using Portal;
+using Rg.Plugins.Popup.Services;
 using SOLRANEX.App.Droid;
 using SOLRANEX.App.Shared.ViewModels;
+using SOLRANEX.Core.IOC;
+using SOLRANEX.Core.Services.User;
+using SOLRANEX.Forms.Android.Controls;
+using SOLRANEX.Forms.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
@@ -59,6 +64,8 @@ namespace SOLRANEX.Tests.App
 
         public static RootPageViewModel Root => (RootPageViewModel)Navigation.RootPage.BindingContext;
 
+        public static Page Current => Navigation.CurrentPage;
+
         /// <summary>
         /// The alerts shown since the test began.
         /// </summary>
@@ -75,6 +82,46 @@ namespace SOLRANEX.Tests.App
             }
             Assert.True(condition());
         }
+
+        /// <summary>
+        /// Back to the main screen, signed out, no popups and no alerts.
+        /// </summary>
+        public static async Task Reset()
+        {
+            FormsAppCompatActivity.AlertAnswer = false;
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                await PopupNavigation.Instance.PopAllAsync(false);
+            }
+            var users = Resolver.Resolve<IUserService>();
+            if (users.Authenticated)
+            {
+                await users.UnAuthenticate(false);
+            }
+            await Navigation.PopToRootAsync(false);
+            Alerts.Clear();
+        }
+
+        /// <summary>
+        /// Runs a control's Command with its CommandParameter, as a tap does.
+        /// </summary>
+        public static void Tap(Element control)
+        {
+            var type = control.GetType();
+            var command = (System.Windows.Input.ICommand)type.GetProperty("Command").GetValue(control);
+            var parameter = type.GetProperty("CommandParameter").GetValue(control);
+            Assert.True(command.CanExecute(parameter));
+            command.Execute(parameter);
+        }
+
+        public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
+            StartTests.Tree(root).OfType<T>().First(e => match == null || match(e));
+
+        /// <summary>
+        /// The native web view the platform made for the page's ExWebView.
+        /// </summary>
+        public static Android.Webkit.WebView Web(Page page) =>
+            ((ExWebViewRenderer)Platform.GetRenderer(Find<ExWebView>(page))).Control;
 
         public void Dispose()
         {

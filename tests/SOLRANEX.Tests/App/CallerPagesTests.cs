@@ -14,6 +14,7 @@ using SOLRANEX.Forms.MVVM.Pages;
 using SOLRANEX.Forms.Templates.ContentViews.RichTextViews;
 using Xamarin.Forms;
 using Xunit;
+using static SOLRANEX.Tests.App.AppFixture;
 using static SOLRANEX.Tests.App.MenuJobsTests;
 
 namespace SOLRANEX.Tests.App

@@ -14,6 +14,7 @@ using SOLRANEX.Forms.Controls.Buttons;
 using SOLRANEX.Tests.Portal;
 using Xamarin.Forms;
 using Xunit;
+using static SOLRANEX.Tests.App.AppFixture;
 using static SOLRANEX.Tests.App.MenuJobsTests;
 
 namespace SOLRANEX.Tests.App

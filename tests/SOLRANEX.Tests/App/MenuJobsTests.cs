@@ -15,6 +15,7 @@ using SOLRANEX.Forms.Controls.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
+using static SOLRANEX.Tests.App.AppFixture;
 
 namespace SOLRANEX.Tests.App
 {
@@ -29,50 +30,12 @@ namespace SOLRANEX.Tests.App
         public Task DisposeAsync() => Reset();
 
         /// <summary>
-        /// Back to the main screen, signed out, no popups and no alerts.
-        /// </summary>
-        public static async Task Reset()
-        {
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                await PopupNavigation.Instance.PopAllAsync(false);
-            }
-            await AppFixture.Navigation.PopToRootAsync(false);
-            var users = Resolver.Resolve<IUserService>();
-            if (users.Authenticated)
-            {
-                await users.UnAuthenticate(false);
-            }
-            FormsAppCompatActivity.AlertAnswer = false;
-            AppFixture.Alerts.Clear();
-        }
-
-        public static Page Current => AppFixture.Navigation.CurrentPage;
-
-        /// <summary>
         /// Whether the page is the app's page of that name (the app's pages are internal).
         /// </summary>
         public static bool Is(Page page, string name) => page?.GetType().Name == name;
 
         public static Page New(string name, params object[] args) =>
             (Page)Activator.CreateInstance(typeof(MainPage).Assembly.GetType("SOLRANEX.App.Shared.Pages." + name), args);
-
-        public static void Tap(Element control)
-        {
-            var (command, parameter) = control switch
-            {
-                Button b => (b.Command, b.CommandParameter),
-                ExImage i => (i.Command, i.CommandParameter),
-                SOLRANEX.App.Shared.Views.TopBar t => (t.Command, t.CommandParameter),
-                SOLRANEX.App.Shared.Views.Hyperlink h => (h.Command, h.CommandParameter),
-                _ => throw new ArgumentException(control.GetType().Name)
-            };
-            Assert.True(command.CanExecute(parameter));
-            command.Execute(parameter);
-        }
-
-        public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
-            StartTests.Tree(root).OfType<T>().First(e => match == null || match(e));
 
         /// <summary>
         /// Taps the main screen's Menu button, then the menu's button with the text.
@@ -86,9 +49,6 @@ namespace SOLRANEX.Tests.App
             await AppFixture.Until(() => Current != menu && !AppFixture.Navigation.Navigation.NavigationStack.Contains(menu));
             await Task.Delay(600);
         }
-
-        public static Android.Webkit.WebView Web(Page page) =>
-            ((ExWebViewRenderer)Platform.GetRenderer(Find<ExWebView>(page))).Control;
 
         [Theory]
         [InlineData("How To Play", "how_to_play_1")]

@@ -19,6 +19,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using static SOLRANEX.Tests.App.StartTests;
+using static SOLRANEX.Tests.App.AppFixture;
 using AndroidWebView = Android.Webkit.WebView;
 
 namespace SOLRANEX.Tests.App
@@ -36,27 +37,9 @@ namespace SOLRANEX.Tests.App
             _Fixture = fixture;
         }
 
-        public Task InitializeAsync() => _Reset();
+        public Task InitializeAsync() => AppFixture.Reset();
 
-        public Task DisposeAsync() => _Reset();
-
-        private static async Task _Reset()
-        {
-            FormsAppCompatActivity.AlertAnswer = false;
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                await PopupNavigation.Instance.PopAllAsync(false);
-            }
-            var users = Resolver.Resolve<IUserService>();
-            if (users.Authenticated)
-            {
-                await users.UnAuthenticate(false);
-            }
-            await AppFixture.Navigation.PopToRootAsync(false);
-            AppFixture.Alerts.Clear();
-        }
-
-        private static Page Current => AppFixture.Navigation.CurrentPage;
+        public Task DisposeAsync() => AppFixture.Reset();
 
         /// <summary>
         /// Runs a control's command with its parameter, as a tap does.
@@ -75,9 +58,6 @@ namespace SOLRANEX.Tests.App
 
         private static Task _TapMain(string data) =>
             _Tap(Tree(AppFixture.Navigation.RootPage).OfType<ExImage>().First(i => (i.CommandParameter as SOLRANEX.App.Shared.Data.MasterItem)?.Data as string == data));
-
-        private static AndroidWebView _Web(Page page) =>
-            (AndroidWebView)((ExWebViewRenderer)Xamarin.Forms.Platform.Android.Platform.GetRenderer(Tree(page).OfType<ExWebView>().Single())).Control;
 
         /// <summary>
         /// Plays the page's part: the page's bridge receives a report.
@@ -111,7 +91,7 @@ namespace SOLRANEX.Tests.App
         {
             var page = await _SignInAndOpenPrizeGame("bob.diaz@example.com", "Lucky7777", 2);
             var vm = (GameViewModel)page.BindingContext;
-            var web = _Web(page);
+            var web = AppFixture.Web(page);
             var first = vm.Current;
             var cache = Resolver.Resolve<ICachingService>();
             await AppFixture.Until(() => web.Url == _GameUrl());
@@ -168,7 +148,7 @@ namespace SOLRANEX.Tests.App
             await AppFixture.Until(() => Current is GamePage && ((GameViewModel)Current.BindingContext).Current != null);
             var page = (GamePage)Current;
             var vm = (GameViewModel)page.BindingContext;
-            var web = _Web(page);
+            var web = AppFixture.Web(page);
             Assert.True(vm.Current.Fun);
             await AppFixture.Until(() => web.Url == _GameUrl());
             _Report(web, "{\"action\":\"onGameEngineReady\"}");
@@ -210,7 +190,7 @@ namespace SOLRANEX.Tests.App
         {
             var page = await _SignInAndOpenPrizeGame("cara.ng@example.com", "Bonus2026", 1);
             var vm = (GameViewModel)page.BindingContext;
-            var web = _Web(page);
+            var web = AppFixture.Web(page);
             _Report(web, "{\"action\":\"onGameEngineReady\"}");
             _Report(web, $"{{\"action\":\"send\",\"data\":{{\"name\":\"game\",\"func\":\"update\",\"info\":{{\"plugin\":\"343\",\"gid\":{vm.Current.Id},\"skipped\":false,\"end\":true}}}}}}");
             await AppFixture.Until(() => Resolver.Resolve<IGamesService>().Unplayed("wildtime").Result.Data.Count == 0);

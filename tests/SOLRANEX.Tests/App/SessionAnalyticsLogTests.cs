@@ -70,19 +70,7 @@ namespace SOLRANEX.Tests.App
 
         public Task InitializeAsync() => Task.CompletedTask;
 
-        public async Task DisposeAsync()
-        {
-            if (Users.Authenticated)
-            {
-                await Users.UnAuthenticate(false);
-            }
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                await PopupNavigation.Instance.PopAllAsync(false);
-            }
-            await AppFixture.Navigation.PopToRootAsync(false);
-            AppFixture.Alerts.Clear();
-        }
+        public Task DisposeAsync() => AppFixture.Reset();
 
         [Fact]
         public async Task Session_WarningKeepsItAliveARefusedKeepAliveEndsItAndALoginClearsIt()
