@@ -33,7 +33,6 @@ namespace Android.Graphics
             {
                 opts.OutWidth = size?.Item1 ?? -1;
                 opts.OutHeight = size?.Item2 ?? -1;
-                opts.OutMimeType = size == null ? null : "image/png";
             }
 
             if (size == null || (opts != null && opts.InJustDecodeBounds))
@@ -82,8 +81,6 @@ namespace Android.Graphics
             public int OutWidth { get; set; }
 
             public int OutHeight { get; set; }
-
-            public string OutMimeType { get; set; }
         }
     }
 }

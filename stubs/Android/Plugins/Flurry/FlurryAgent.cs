@@ -1,5 +1,5 @@
-// Stand-in for the Flurry Analytics Android binding (not served on NuGet here): FlurryAgent keeps its settings,
-// sessions and events.
+// Stand-in for the Flurry Analytics Android binding (not served on NuGet here): FlurryAgent keeps its sessions
+// and events; its log settings and key have no effect here.
 using System.Collections.Generic;
 using Android.Content;
 using Android.Util;
@@ -8,17 +8,6 @@ namespace Flurry.Analytics
 {
     public static class FlurryAgent
     {
-        public static bool LogEnabled { get; private set; }
-
-        public static bool LogEvents { get; private set; }
-
-        public static LogPriority LogLevel { get; private set; } = LogPriority.Warn;
-
-        /// <summary>
-        /// The API key given to Init, null before.
-        /// </summary>
-        public static string ApiKey { get; private set; }
-
         /// <summary>
         /// True between OnStartSession and OnEndSession.
         /// </summary>
@@ -36,22 +25,18 @@ namespace Flurry.Analytics
 
         public static void SetLogEnabled(bool isEnabled)
         {
-            LogEnabled = isEnabled;
         }
 
         public static void SetLogEvents(bool logEvents)
         {
-            LogEvents = logEvents;
         }
 
         public static void SetLogLevel(LogPriority logLevel)
         {
-            LogLevel = logLevel;
         }
 
         public static void Init(Context context, string apiKey)
         {
-            ApiKey = apiKey;
         }
 
         public static void OnStartSession(Context context)

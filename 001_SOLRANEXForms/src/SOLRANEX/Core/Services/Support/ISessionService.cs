@@ -10,17 +10,7 @@ namespace SOLRANEX.Core.Services.Support
     public interface ISessionService : IService
     {
         /// <summary>
-        /// Seconds a session lives after login or the last keep-alive (0 when signed out).
-        /// </summary>
-        double Lifetime { get; }
-
-        /// <summary>
-        /// Seconds before the end at which <see cref="SessionWarning"/> is raised.
-        /// </summary>
-        double Warning { get; }
-
-        /// <summary>
-        /// Raised <see cref="Warning"/> seconds before a signed-in session ends, with the seconds left.
+        /// Raised the warning time (from the login answer) before a signed-in session ends, with the seconds left.
         /// </summary>
         event EventHandler<double> SessionWarning;
 
