@@ -18,6 +18,7 @@ using SOLRANEX.App.Shared.Views.NotificationViews;
 using SOLRANEX.Core.IOC;
 using SOLRANEX.Core.Services.Api;
 using SOLRANEX.Core.Services.Application;
+using SOLRANEX.Core.Services.Network;
 using SOLRANEX.Core.Services.User;
 using SOLRANEX.Forms;
 using SOLRANEX.Forms.Controls;
@@ -203,6 +204,10 @@ namespace SOLRANEX.Tests.App
             var rows = mobile.All().Skip(before).ToList();
             Assert.Equal(new[] { "OnSleep", "OnResume" }, rows.Select(r => r.EventKey));
             Assert.All(rows, r => Assert.Equal(mobile.SessionID, r.SessionID));
+            // Each row carries the connection the network service reports (the machine's interfaces that are up).
+            var network = Resolver.Resolve<INetworkService>();
+            var connection = network.IsConnected ? network.ConnectionTypes.First() : EConnectionType.None;
+            Assert.All(rows, r => Assert.Equal(connection, r.Connection));
             Assert.Contains(mobile.All(), e => e.EventKey == "OnStart" && e.SessionID == mobile.SessionID);
 
             var sync = await mobile.Sync();
