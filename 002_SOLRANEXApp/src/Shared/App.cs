@@ -120,7 +120,8 @@ namespace SOLRANEX.App.Shared
         }
 
         /// <summary>
-        /// Takes the code entry page off the stack and pushes the login page.
+        /// Takes the code entry page off the stack and pushes the login page; under a menu page that is
+        /// logging out, which pops itself, the login page goes in below it.
         /// </summary>
         public async void PushLoginPageAndPopEntriesPage()
         {
@@ -129,7 +130,12 @@ namespace SOLRANEX.App.Shared
             {
                 navigation.RemovePage(page);
             }
-            if (!(navigation.NavigationStack.LastOrDefault() is LoginPage))
+            var top = navigation.NavigationStack.LastOrDefault();
+            if (top is MenuPage && top.BindingContext is MenuViewModel { IsBusy: true })
+            {
+                navigation.InsertPageBefore(new LoginPage(), top);
+            }
+            else if (!(top is LoginPage))
             {
                 await navigation.PushAsync(new LoginPage(), false);
             }

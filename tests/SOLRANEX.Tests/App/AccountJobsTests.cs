@@ -182,8 +182,10 @@ namespace SOLRANEX.Tests.App
                 else
                 {
                     AppFixture.Root.MenuCommand.Execute(AppFixture.Root.MenuItems.Single(i => i.Text == "Logout"));
-                    await AppFixture.Until(() => AppFixture.Alerts.Count > 0 && Current is LoginPage);
                 }
+                // Either way the player ends on the login page, the menu page gone.
+                await AppFixture.Until(() => AppFixture.Alerts.Count > 0 && Current is LoginPage);
+                Assert.DoesNotContain(AppFixture.Navigation.Navigation.NavigationStack, p => p is MenuPage);
                 Assert.Equal("You have been logged out.", AppFixture.Alerts.Single().Message);
                 Assert.Null(PortalServer.State(_App.Portal).PlayerOf(token));
                 Assert.False(Users.Authenticated);
