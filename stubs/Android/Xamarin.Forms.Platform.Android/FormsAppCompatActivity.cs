@@ -2,6 +2,7 @@
 // hosts a Xamarin.Forms Application and plays the platform's part with nothing drawn.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using Rg.Plugins.Popup.Events;
@@ -14,7 +15,8 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>
     /// Hosts the app: LoadApplication starts it; OnPause/OnResume put it to sleep and wake it.
     /// While it is loaded, every element that joins the tree is platform-enabled and gets its
-    /// registered renderer; pages get Appearing/Disappearing as navigation pages and popups change;
+    /// registered renderer; pages get Appearing/Disappearing as navigation pages and popups change, the
+    /// detail (and the presented master) of a master-detail page with it, and list view rows as they show;
     /// DisplayAlert is answered with <see cref="AlertAnswer"/> and kept in <see cref="Alerts"/>.
     /// </summary>
     public class FormsAppCompatActivity : global::Android.App.Activity
@@ -151,9 +153,11 @@ namespace Xamarin.Forms.Platform.Android
 
         private static void _OnApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(Application.MainPage))
+            // A main page set later is not announced as a descendant, so it joins here.
+            if (e.PropertyName == nameof(Application.MainPage) && ((Application)sender).MainPage is Page page)
             {
-                ((Application)sender).MainPage?.SendAppearing();
+                _JoinTree(page);
+                page.SendAppearing();
             }
         }
 
@@ -186,8 +190,8 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>
-        /// An element joins: it is platform-enabled, a navigation page is watched, and an element
-        /// with a registered renderer gets one.
+        /// An element joins: it is platform-enabled, a navigation or master-detail page is watched, a
+        /// list view shows its rows, and an element with a registered renderer gets one.
         /// </summary>
         private static void _Join(Element element)
         {
@@ -197,6 +201,19 @@ namespace Xamarin.Forms.Platform.Android
             }
 
             visual.IsPlatformEnabled = true;
+
+            if (element is FlyoutPage flyout)
+            {
+                _WatchFlyout(flyout, false);
+                _WatchFlyout(flyout, true);
+            }
+
+            if (element is ListView list)
+            {
+                list.TemplatedItems.CollectionChanged -= _OnRowsChanged;
+                list.TemplatedItems.CollectionChanged += _OnRowsChanged;
+                _ShowRows(list, true);
+            }
 
             if (element is NavigationPage navigation)
             {
@@ -232,6 +249,17 @@ namespace Xamarin.Forms.Platform.Android
 
         private static void _Leave(Element element)
         {
+            if (element is FlyoutPage flyout)
+            {
+                _WatchFlyout(flyout, false);
+            }
+
+            if (element is ListView list)
+            {
+                list.TemplatedItems.CollectionChanged -= _OnRowsChanged;
+                _ShowRows(list, false);
+            }
+
             if (element is NavigationPage navigation)
             {
                 lock (_ShownPages)
@@ -274,6 +302,92 @@ namespace Xamarin.Forms.Platform.Android
 
             previous?.SendDisappearing();
             current?.SendAppearing();
+        }
+
+        private static void _WatchFlyout(FlyoutPage flyout, bool watch)
+        {
+            if (watch)
+            {
+                flyout.Appearing += _OnFlyoutAppearing;
+                flyout.Disappearing += _OnFlyoutDisappearing;
+                flyout.PropertyChanged += _OnFlyoutPropertyChanged;
+            }
+            else
+            {
+                flyout.Appearing -= _OnFlyoutAppearing;
+                flyout.Disappearing -= _OnFlyoutDisappearing;
+                flyout.PropertyChanged -= _OnFlyoutPropertyChanged;
+            }
+        }
+
+        /// <summary>
+        /// A master-detail page on screen shows its detail, and its master while it is presented.
+        /// </summary>
+        private static void _OnFlyoutAppearing(object sender, EventArgs e)
+        {
+            var flyout = (FlyoutPage)sender;
+            flyout.Detail?.SendAppearing();
+            if (flyout.IsPresented)
+            {
+                flyout.Flyout?.SendAppearing();
+            }
+        }
+
+        private static void _OnFlyoutDisappearing(object sender, EventArgs e)
+        {
+            var flyout = (FlyoutPage)sender;
+            flyout.Flyout?.SendDisappearing();
+            flyout.Detail?.SendDisappearing();
+        }
+
+        private static void _OnFlyoutPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var flyout = (FlyoutPage)sender;
+            if (e.PropertyName == FlyoutPage.IsPresentedProperty.PropertyName && _IsShown(flyout))
+            {
+                if (flyout.IsPresented)
+                {
+                    flyout.Flyout?.SendAppearing();
+                }
+                else
+                {
+                    flyout.Flyout?.SendDisappearing();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends Appearing (or Disappearing) to every row of a list view: the cells, or with grouping
+        /// each group's header and cells.
+        /// </summary>
+        private static void _ShowRows(ListView list, bool appear)
+        {
+            ITemplatedItemsList<Cell> rows = list.TemplatedItems;
+            var cells = list.IsGroupingEnabled
+                ? Enumerable.Range(0, rows.Count).Select(i => rows.GetGroup(i)).SelectMany(g => new[] { g.HeaderContent }.Concat(g))
+                : rows;
+            foreach (var cell in cells.Where(c => c != null).ToList())
+            {
+                if (appear)
+                {
+                    cell.SendAppearing();
+                }
+                else
+                {
+                    cell.SendDisappearing();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rows added to a list view that is shown appear.
+        /// </summary>
+        private static void _OnRowsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            foreach (var cell in e.NewItems?.OfType<Cell>().ToList() ?? new List<Cell>())
+            {
+                cell.SendAppearing();
+            }
         }
 
         private static bool _IsShown(Page page)

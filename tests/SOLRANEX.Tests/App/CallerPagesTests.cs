@@ -7,6 +7,7 @@ using SOLRANEX.App.Shared.Services;
 using SOLRANEX.App.Shared.Services.Ixtavan;
 using SOLRANEX.App.Shared.ViewModels;
 using SOLRANEX.Core.IOC;
+using SOLRANEX.Core.Services.Caching;
 using SOLRANEX.Core.Services.Device;
 using SOLRANEX.Forms.Controls;
 using SOLRANEX.Forms.Controls.Buttons;
@@ -81,6 +82,11 @@ namespace SOLRANEX.Tests.App
             try
             {
                 Application.Current.MainPage = root;
+                // The main page in its detail appears, so it shows the sound images from the cache.
+                var cache = Resolver.Resolve<ICachingService>();
+                var sounds = StartTests.Tree(root.Detail).OfType<ExImage>().Select(i => (i.Source as FileImageSource)?.File).ToList();
+                Assert.Contains(cache.Get("MusicToggle", true) ? "btn_music_on.png" : "btn_music_off.png", sounds);
+                Assert.Contains(cache.Get("SfxToggle", true) ? "btn_sfx_on.png" : "btn_sfx_off.png", sounds);
                 var list = Find<ExListView>(root.Master);
                 Assert.Equal(new[] { "How To Play", "Rules", "Prize Table", "FAQ's", "Feedback", "Terms and Conditions" },
                     ((IEnumerable<MasterItem>)list.ItemsSource).Select(i => i.Text));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using SOLRANEX.Forms.Controls;
 using SOLRANEX.Forms.Controls.Cells;
@@ -6,6 +7,7 @@ using SOLRANEX.Forms.Extensions;
 using SOLRANEX.Forms.Templates.ContentViews.RichTextViews;
 using SOLRANEX.Forms.Templates.Inputs.Fields;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace SOLRANEX.Tests.Forms
@@ -73,20 +75,25 @@ namespace SOLRANEX.Tests.Forms
         public void ExViewCell_FlashesItsColourWhenTapped(string colour, bool flashes)
         {
             var color = (Color)new ColorTypeConverter().ConvertFromInvariantString(colour);
-            var view = new ContentView();
+            var rows = new ObservableCollection<string> { "row" };
             var list = new ListView
             {
-                ItemsSource = new[] { "row" },
-                ItemTemplate = new DataTemplate(() => new ExViewCell { View = view, BackgroundColor = color })
+                ItemsSource = rows,
+                ItemTemplate = new DataTemplate(() => new ExViewCell { View = new ContentView(), BackgroundColor = color })
             };
-            var cell = (ExViewCell)list.TemplatedItems[0];
+            // On screen the platform shows the rows (their cells appear), and the rows added later.
+            new FormsAppCompatActivity().LoadApplication(new Application { MainPage = new ContentPage { Content = list } });
+            rows.Add("added row");
 
-            cell.SendAppearing();
-            list.NotifyRowTapped(0, cell);
+            for (var index = 0; index < rows.Count; index++)
+            {
+                var cell = (ExViewCell)list.TemplatedItems[index];
+                list.NotifyRowTapped(index, cell);
 
-            Assert.Equal(color, view.BackgroundColor);
-            Assert.Equal(flashes, view.AnimationIsRunning("OnTap"));
-            view.CancelTapAnimation();
+                Assert.Equal(color, cell.View.BackgroundColor);
+                Assert.Equal(flashes, cell.View.AnimationIsRunning("OnTap"));
+                cell.View.CancelTapAnimation();
+            }
         }
 
         [Fact]
