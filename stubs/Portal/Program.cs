@@ -1,5 +1,6 @@
 // Stand-in for the lottery portal (the game's server; not a rebuild): a Kestrel minimal API on 127.0.0.1 that
-// answers /work/shared/portal-api.md (api.php/..., the pages and the ad images) from its seed file and its state.
+// answers the app <-> portal API contract (api.php/..., the pages and the ad images; README, Stand-ins) from its
+// seed file and its state.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -39,9 +39,18 @@ namespace SOLRANEX.Tests.Forms
         public void ToggleButtonGroup_KeepsOneSelectionAndTheSelectedButtonSticks()
         {
             var group = new ToggleButtonGroup();
+            var sound = new ToggleButtonGroup();
             foreach (var item in new[] { "A", "B", "C" })
                 group.ItemsSource.Add(item);
-            var buttons = ((Grid)group.Content).Children.Cast<ToggleButton>().ToList();
+            sound.ItemsSource.Add("On");
+            sound.ItemsSource.Add("Off");
+            var grid = (Grid)group.Content;
+            var buttons = grid.Children.Cast<ToggleButton>().ToList();
+
+            // Each group has its own items.
+            Assert.Equal(new[] { "A", "B", "C" }, group.ItemsSource);
+            Assert.Equal(new[] { "On", "Off" }, sound.ItemsSource);
+            Assert.Empty(new ToggleButtonGroup().ItemsSource);
 
             buttons[0].SendClicked();
             Assert.True(buttons[0].IsToggled);
@@ -54,10 +63,25 @@ namespace SOLRANEX.Tests.Forms
             buttons[2].SendClicked();
             Assert.True(buttons[2].IsToggled);
 
+            // A selection from code moves the sticky button: the new one ignores clicks, the old one takes them.
+            group.SelectedIndex = 1;
+            buttons[1].SendClicked();
+            Assert.Equal(new[] { false, true, false }, buttons.Select(b => b.IsToggled));
+            buttons[2].SendClicked();
+            Assert.Equal(2, group.SelectedIndex);
+            Assert.Equal(new[] { false, false, true }, buttons.Select(b => b.IsToggled));
+
             group.StickyToggle = false;
             buttons[2].SendClicked();
             Assert.False(buttons[2].IsToggled);
+
+            // Cleared, re-filled or rebuilt, the grid keeps one column an item.
             group.ItemsSource.Clear();
+            foreach (var item in new[] { "X", "Y", "Z" })
+                group.ItemsSource.Add(item);
+            Assert.Equal((3, 3), (grid.ColumnDefinitions.Count, grid.Children.Count));
+            group.ItemsSourceChanged();
+            Assert.Equal((3, 3), (grid.ColumnDefinitions.Count, grid.Children.Count));
         }
 
         [Fact]

@@ -49,12 +49,12 @@ namespace SOLRANEX.Forms.Templates.Inputs.Toggle
                 self.UpdateToggleColors();
             } );
 
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create( "ItemsSource", typeof( IList<string> ), typeof( ToggleButtonGroup ), new ObservableCollection<string>(), BindingMode.OneWay, null,
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create( "ItemsSource", typeof( IList<string> ), typeof( ToggleButtonGroup ), null, BindingMode.OneWay, null,
             ( bindable, oldValue, newValue ) =>
             {
                 var self = ( ToggleButtonGroup ) bindable;
                 self.ItemsSourceChanged();
-            } );
+            }, defaultValueCreator: bindable => new ObservableCollection<string>() );
 
 		/// <summary>
 		/// TwoWay so a selection made by clicking flows back to a bound source. The default of 0
@@ -178,6 +178,7 @@ namespace SOLRANEX.Forms.Templates.Inputs.Toggle
         {
 			_Buttons.Clear();
             _Layout.Children.Clear();
+            _Layout.ColumnDefinitions.Clear();
 
 			int index = 0;
             foreach ( var item in ItemsSource )
@@ -232,6 +233,7 @@ namespace SOLRANEX.Forms.Templates.Inputs.Toggle
                 case NotifyCollectionChangedAction.Reset:
                     _Buttons.Clear();
                     _Layout.Children.Clear();
+                    _Layout.ColumnDefinitions.Clear();
                     break;
             }
         }
@@ -261,6 +263,7 @@ namespace SOLRANEX.Forms.Templates.Inputs.Toggle
 				if ( oldValue >= 0 && oldValue < _Buttons.Count )
 					_Buttons[oldValue].IsToggled = false;
 				_Buttons[newValue].IsToggled = true;
+				UpdateStickyToggle();
 			}
         }
 
