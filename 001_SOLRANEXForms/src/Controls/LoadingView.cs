@@ -64,7 +64,7 @@ namespace SOLRANEX.Forms.Controls
             set { SetValue(BackgroundColorProperty, value); }
         }
 
-        public static readonly BindableProperty ColorProperty = BindableProperty.Create("ColorProperty", typeof (Color), typeof (LoadingView), Color.White,
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create("Color", typeof (Color), typeof (LoadingView), Color.White,
             propertyChanged: (bindableObject, oldValue, newValue) => ((LoadingView) bindableObject).OnColorPropertyChanged((Color) oldValue, (Color) newValue));
 
         public Color Color

@@ -28,7 +28,7 @@ namespace SOLRANEX.App.Droid
     /// </summary>
     [Activity(ScreenOrientation = ScreenOrientation.Landscape, Exported = true)]
     [IntentFilter(new[] { Android.Content.Intent.ActionView },
-    Categories = new[] { Android.Content.Intent.ActionView, Android.Content.Intent.CategoryDefault, Android.Content.Intent.CategoryBrowsable },
+    Categories = new[] { Android.Content.Intent.CategoryDefault, Android.Content.Intent.CategoryBrowsable },
     DataScheme = "mibingo")]
     public class MainActivity : SOLRANEXAppCompactActivity
     {

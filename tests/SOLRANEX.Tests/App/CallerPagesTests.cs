@@ -44,6 +44,7 @@ namespace SOLRANEX.Tests.App
         [InlineData("ann.lee@", "Error", "Please enter a valid email.")]
         [InlineData("nobody@example.com", "Error", "We could not find an account for nobody@example.com.")]
         [InlineData("bob.diaz@example.com", "Success!", "A link to reset your password has been sent to bob.diaz@example.com.")]
+        [InlineData("Bob.Diaz@Example.com", "Success!", "A link to reset your password has been sent to bob.diaz@example.com.")]
         public async Task ForgotPassword_AnswersTheEmailAndClosesOnSuccess(string email, string title, string message)
         {
             var page = new ForgotPasswordPage { BindingContext = new ForgotPasswordViewModel() };
@@ -125,6 +126,15 @@ namespace SOLRANEX.Tests.App
             Assert.False(page.IsDropdownVisible);
             await AppFixture.Until(() => dropdown.TranslationY == -height && !shade.IsVisible);
             Assert.False(dropdown.IsEnabled);
+        }
+
+        [Fact]
+        public async Task RootPageViewModel_LoadAppsCommand_LoadsTheListOnce()
+        {
+            var command = AppFixture.Root.LoadAppsCommand;
+            Assert.True(command.CanExecute(null));
+            command.Execute(null);
+            await AppFixture.Until(() => !command.CanExecute(null) && !AppFixture.Root.IsLoading);
         }
 
         [Theory]

@@ -134,6 +134,10 @@ namespace SOLRANEX.Tests.App
                 SOLRANEX.App.Shared.App.Instance.ToggleBackgroundMusic();
             }
 
+            // The page asks for a fun game while the prize game is loaded.
+            _Report(web, "{\"action\":\"send\",\"data\":{\"name\":\"game\",\"func\":\"fun\",\"info\":{}}}");
+            await AppFixture.Until(() => vm.Current != null && vm.Current.Fun && web.Scripts.Contains($"SolranexInterface.game.start({vm.Current.ToJson()});"));
+
             // Exit and ticket entry swaps the game for the code entry page.
             _Report(web, "{\"action\":\"onExitAndTicketEntry\"}");
             await AppFixture.Until(() => Current is EnterCodesPage);
@@ -141,9 +145,18 @@ namespace SOLRANEX.Tests.App
             Assert.Empty(AppFixture.Alerts);
         }
 
+        private static int _SleepHandlers() =>
+            ((Delegate)typeof(SOLRANEX.App.Shared.App).GetField("OnSleepEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(SOLRANEX.App.Shared.App.Instance))?.GetInvocationList().Length ?? 0;
+
         [Fact]
         public async Task TryIt_PlaysAFunGameAndTheBackButtonLeavesIt()
         {
+            // A player who never touched the sound buttons: the page opens once, with both on.
+            var cache = (SOLRANEX.Forms.Services.Caching.ACachingService)Resolver.Resolve<ICachingService>();
+            cache.Remove("MusicToggle");
+            cache.Remove("SfxToggle");
+            var handlers = _SleepHandlers();
             await _TapMain("try_it");
             await AppFixture.Until(() => Current is GamePage && ((GameViewModel)Current.BindingContext).Current != null);
             var page = (GamePage)Current;
@@ -151,6 +164,8 @@ namespace SOLRANEX.Tests.App
             var web = AppFixture.Web(page);
             Assert.True(vm.Current.Fun);
             await AppFixture.Until(() => web.Url == _GameUrl());
+            Assert.EndsWith("&music=1&sound=1", web.Url);
+            Assert.False(web.CanGoBack());
             _Report(web, "{\"action\":\"onGameEngineReady\"}");
             _Report(web, "{\"action\":\"onGameUIReady\"}");
             await AppFixture.Until(() => !vm.IsLoading && web.Scripts.Contains($"SolranexInterface.game.start({vm.Current.ToJson()});"));
@@ -161,6 +176,8 @@ namespace SOLRANEX.Tests.App
             _Report(web, "{\"action\":\"onGameExit\"}");
             await AppFixture.Until(() => Current is MainPage);
             Assert.Empty(AppFixture.Alerts);
+            // The page that was left no longer follows the app's sleep and resume.
+            Assert.Equal(handlers, _SleepHandlers());
         }
 
         [Fact]

@@ -1,6 +1,12 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
+using SOLRANEX.App.Droid.Renderers;
+using SOLRANEX.App.Shared.Views;
 using SOLRANEX.Core.IOC;
 using SOLRANEX.Core.Services.Analytics;
 using SOLRANEX.Forms.Android;
@@ -102,6 +108,33 @@ namespace SOLRANEX.Tests.Forms
             await native.LoadTask;
             Assert.Equal("http://127.0.0.1:1/a", native.Url);
             Assert.True(webView.CanGoForward);
+        }
+
+        [Fact]
+        public async Task HTMLGameView_SendsItsBridgeHelpersToTheLoadedPage()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var view = new HTMLGameView { Source = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/" };
+            new SOLRANEXAppCompactActivity().LoadApplication(new Application { MainPage = new ContentPage { Content = view } });
+            var native = ((HTMLGameViewRenderer)Platform.GetRenderer(view)).Control;
+
+            // While the page is on its way, no script has gone to the document it replaces.
+            using (var client = await listener.AcceptTcpClientAsync())
+            {
+                var stream = client.GetStream();
+                var reader = new StreamReader(stream);
+                while (!string.IsNullOrEmpty(await reader.ReadLineAsync()))
+                {
+                }
+                Assert.Empty(native.Scripts);
+                await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 11\r\nConnection: close\r\n\r\n<p>game</p>"));
+            }
+            listener.Stop();
+            await native.LoadTask;
+
+            Assert.Equal("<p>game</p>", native.Html);
+            Assert.Contains("window.SolranexBridge", Assert.Single(native.Scripts));
         }
 
         [Fact]

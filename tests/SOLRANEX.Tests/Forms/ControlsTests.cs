@@ -82,6 +82,12 @@ namespace SOLRANEX.Tests.Forms
             Assert.Equal((3, 3), (grid.ColumnDefinitions.Count, grid.Children.Count));
             group.ItemsSourceChanged();
             Assert.Equal((3, 3), (grid.ColumnDefinitions.Count, grid.Children.Count));
+
+            // A new collection replaces the old one, which the group no longer follows.
+            var old = group.ItemsSource;
+            group.SetValue(ToggleButtonGroup.ItemsSourceProperty, new ObservableCollection<string> { "N" });
+            old.Add("W");
+            Assert.Equal((1, 1), (grid.ColumnDefinitions.Count, grid.Children.Count));
         }
 
         [Fact]
@@ -101,6 +107,11 @@ namespace SOLRANEX.Tests.Forms
             map.SelectedPin = P("other");
 
             Assert.Equal(new[] { "c", "other" }, map.Pins.Select(p => p.Label));
+
+            // Selecting a source pin keeps it once; clearing the selection keeps the source pins.
+            map.SelectedPin = map.Pins[0];
+            map.SelectedPin = null;
+            Assert.Equal(new[] { "c" }, map.Pins.Select(p => p.Label));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using SOLRANEX.Core.IOC;
 using SOLRANEX.Core.Services.Analytics;
 using SOLRANEX.Forms;
@@ -107,6 +108,17 @@ namespace SOLRANEX.Tests.Forms
         }
 
         [Fact]
+        public async Task ACachingService_AsyncAddReplacesAndGetAllLeavesMissingKeysOut()
+        {
+            var cache = new TempCachingService(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"));
+
+            Assert.True(await cache.AddAsync("name", "ann"));
+            Assert.True(await cache.AddAsync("name", "bob"));
+            Assert.Equal("bob", await cache.GetAsync<string>("name"));
+            Assert.Equal(new Dictionary<string, string> { ["name"] = "bob" }, await cache.GetAllAsync<string>(new[] { "name", "missing" }));
+        }
+
+        [Fact]
         public void ACachingService_GivesTheFallbackForABlobOfAnotherType()
         {
             var cache = new TempCachingService(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"));
@@ -126,6 +138,7 @@ namespace SOLRANEX.Tests.Forms
             Assert.Equal(500, layout.GetWidth(180, 360));
             Assert.Equal(0, layout.GetHeight("logo.png", -10));
             Assert.Equal(20, layout.XOffset("logo.png", 250, 640, 360));
+            Assert.Equal(90, layout.XOffset(500, 360));
             Assert.Equal(272, layout.YOffset(250, 640, 50));
             Assert.Equal(60, layout.XOffsetHeight(1.5, 250, 360, 640));
         }

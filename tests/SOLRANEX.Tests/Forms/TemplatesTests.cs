@@ -6,6 +6,7 @@ using SOLRANEX.Forms.Controls.Cells;
 using SOLRANEX.Forms.Extensions;
 using SOLRANEX.Forms.Templates.ContentViews.RichTextViews;
 using SOLRANEX.Forms.Templates.Inputs.Fields;
+using SOLRANEX.Forms.Templates.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -63,6 +64,23 @@ namespace SOLRANEX.Tests.Forms
             Assert.Equal(StackOrientation.Horizontal, layout.Orientation);
             Assert.Same(field._Entry, layout.Children[1]);
             Assert.Equal(new[] { "->a@b.c" }, field.Changes);
+
+            // As markup or a binding sets it.
+            field.SetValue(AField<string>.TextProperty, "Mail");
+            Assert.Equal("Mail", label.Text);
+        }
+
+        [Fact]
+        public void SOLRANEXEntryCell_TypedTextReachesEntryTextAndOutlivesOtherChanges()
+        {
+            var cell = new SOLRANEXEntryCell { Text = "Name" };
+            var entry = ((StackLayout)cell.View).Children.OfType<Entry>().Single();
+
+            entry.Text = "bob";
+            cell.EntryTextColor = Color.Red;
+
+            Assert.Equal("bob", cell.EntryText);
+            Assert.Equal("bob", cell.GetValue());
         }
 
         /// <summary>
@@ -84,6 +102,8 @@ namespace SOLRANEX.Tests.Forms
             // On screen the platform shows the rows (their cells appear), and the rows added later.
             new FormsAppCompatActivity().LoadApplication(new Application { MainPage = new ContentPage { Content = list } });
             rows.Add("added row");
+            // A colour set before the View, as markup may do, reaches the View too.
+            Assert.Equal(color, new ExViewCell { BackgroundColor = color, View = new ContentView() }.View.BackgroundColor);
 
             for (var index = 0; index < rows.Count; index++)
             {

@@ -161,7 +161,7 @@ namespace SOLRANEX.Tests.Portal
         [Fact]
         public async Task DebugLogging_PostsTheError()
         {
-            Resolver.Resolve<DebugLoggingService>().LogError("test failure 42");
+            Resolver.Resolve<IDebugLoggingService>().LogError("test failure 42");
 
             var errors = PortalServer.State(_Portal.App).LoggedErrors;
             for (int i = 0; i < 50 && !errors.Contains("test failure 42"); i++)

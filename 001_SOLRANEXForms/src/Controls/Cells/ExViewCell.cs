@@ -51,10 +51,21 @@ namespace SOLRANEX.Forms.Controls.Cells
 
         private void OnBackgroundColorPropertyChanged(Xamarin.Forms.Color oldValue, Xamarin.Forms.Color newValue)
         {
-            // Without a View yet, the new colour is only kept in the property.
+            // Without a View yet, the new colour is only kept in the property until the View is set.
             if (this.View != null)
             {
                 View.BackgroundColor = newValue;
+            }
+        }
+
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+
+            // A colour set before the View gets pushed onto it once the View arrives.
+            if (propertyName == nameof(View) && IsSet(BackgroundColorProperty))
+            {
+                OnBackgroundColorPropertyChanged(BackgroundColor, BackgroundColor);
             }
         }
 

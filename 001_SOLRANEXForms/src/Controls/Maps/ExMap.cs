@@ -76,17 +76,20 @@ namespace SOLRANEX.Forms.Controls.Maps
         }
 
         /// <summary>
-        /// The Contains check means Remove only runs for a pin that is still on the map, for
-        /// example after ItemsSourceChanging has cleared it.
+        /// The old pin is removed only while it is on the map and not one of the ItemsSource pins,
+        /// and the new pin is added once; a null pin only clears the selection.
         /// </summary>
         public void SetPin(Pin oldPin, Pin newPin)
         {
-            if (Pins.Contains(oldPin))
+            if (Pins.Contains(oldPin) && (ItemsSource == null || !ItemsSource.Contains(oldPin)))
             {
                 Pins.Remove(oldPin);
             }
 
-            Pins.Add(newPin);
+            if (newPin != null && !Pins.Contains(newPin))
+            {
+                Pins.Add(newPin);
+            }
         }
 
         /// <summary>
@@ -121,6 +124,11 @@ namespace SOLRANEX.Forms.Controls.Maps
             if (ItemsSource == null)
             {
                 return;
+            }
+
+            if (ItemsSource is INotifyCollectionChanged)
+            {
+                ((INotifyCollectionChanged) ItemsSource).CollectionChanged -= ExMap_CollectionChanged;
             }
 
             Pins.Clear();

@@ -69,7 +69,7 @@ namespace SOLRANEX.Forms.Services.Caching
 				return _ByteSerializer;
 			}
 
-			if (!Core.IOC.Resolver.IsSet || Core.IOC.Resolver.IsRegistered<ISerializationService>())
+			if (Core.IOC.Resolver.IsSet && Core.IOC.Resolver.IsRegistered<ISerializationService>())
 			{
 				var service = Core.IOC.Resolver.Resolve<ISerializationService>();
 				_ByteSerializer = service?.GetSerializer();
@@ -105,7 +105,7 @@ namespace SOLRANEX.Forms.Services.Caching
 		/// <typeparam name="T">The 1st type parameter.</typeparam>
 		public async Task<bool> AddAsync<T>(string key, T value)
 		{
-			return (await _AsyncConnection.InsertAsync(new SQLiteCacheTable(key, GetBytes(value)))) == 1;
+			return (await _AsyncConnection.InsertOrReplaceAsync(new SQLiteCacheTable(key, GetBytes(value)))) == 1;
 		}
 
 		
@@ -160,8 +160,13 @@ namespace SOLRANEX.Forms.Services.Caching
 			var dictionary = new Dictionary<string, T>();
 			foreach (var item in keys.Select(a => new { Key = a, Item = GetAsync<T>(a) }).Where(a => a.Item != null))
 			{
-				// A key listed twice makes Dictionary.Add throw.
-				dictionary.Add(item.Key, await item.Item);
+				// Keys whose value comes back null are dropped, as in GetAll. A key listed twice
+				// makes Dictionary.Add throw.
+				var value = await item.Item;
+				if (value != null)
+				{
+					dictionary.Add(item.Key, value);
+				}
 			}
 			return dictionary;
 		}

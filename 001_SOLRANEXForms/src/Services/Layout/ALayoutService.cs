@@ -197,9 +197,9 @@ namespace SOLRANEX.Forms.Services.Layout
 			SOLRANEXContract.Requires<ArgumentOutOfRangeException>(parentWidth> 0, "Parent Width cannot be less than one.");
 			SOLRANEXContract.Requires<ArgumentOutOfRangeException>(virtualWidth >= 0, "Virtual Width cannot be less than zero");
 
-			// The half-width taken here comes from GetWidth(double, double, double), so it is in
-			// the units that overload returns.
-			return (parentWidth / 2) - (GetWidth(requestedWidth, parentWidth, virtualWidth) / 2) + virtualOffset;
+			// The requested virtual width is scaled into parent units before halving. Example:
+			// 500 of 1000 in a 360 parent is 180 wide, so the offset is 180 - 90 = 90.
+			return (parentWidth / 2) - (requestedWidth / virtualWidth * parentWidth / 2) + virtualOffset;
 		}
 
 		/// <summary>

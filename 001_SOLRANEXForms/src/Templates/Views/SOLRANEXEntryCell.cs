@@ -13,8 +13,8 @@ namespace SOLRANEX.Forms.Templates.Views
             ((SOLRANEXEntryCell) bindableObject).UpdateCell();
         }, null, null, null);
         /// <summary>
-        /// Bound OneWayToSource, unlike the other properties, which are TwoWay. Any change to it
-        /// reruns UpdateCell, which copies it into the entry.
+        /// Bound OneWayToSource, unlike the other properties, which are TwoWay. Typed text sets it,
+        /// and any change to it reruns UpdateCell, which copies it into the entry.
         /// </summary>
         public static readonly BindableProperty EntryTextProperty = BindableProperty.Create("EntryText", typeof(string), typeof(SOLRANEXEntryCell), null, BindingMode.OneWayToSource, null, delegate (BindableObject bindableObject, object oldValue, object newValue) {
             ((SOLRANEXEntryCell) bindableObject).UpdateCell();
@@ -67,6 +67,8 @@ namespace SOLRANEX.Forms.Templates.Views
             };
             // The entry uses FillAndExpand, so it takes the row width left after the label.
             this.MyEntry = widget2;
+            // Typed text goes to EntryText, and from there to a bound source.
+            this.MyEntry.TextChanged += (sender, e) => this.EntryText = e.NewTextValue;
             StackLayout widget = new StackLayout {
                 Padding = new Thickness(15.0, 2.0, 15.0, 2.0),
                 Orientation = StackOrientation.Horizontal,
@@ -85,14 +87,13 @@ namespace SOLRANEX.Forms.Templates.Views
 
         public void Reset()
         {
-            // Clears only the control, and EntryText keeps its value. The next property change
-            // restores that value through UpdateCell.
+            // Clearing the control clears EntryText too.
             this.MyEntry.Text = string.Empty;
         }
 
         /// <summary>
-        /// Any single property change rewrites every control setting, including the entry text. So
-        /// typed input is replaced by EntryText whenever, for example, a color changes.
+        /// Any single property change rewrites every control setting, including the entry text,
+        /// which EntryText already holds as typed.
         /// </summary>
         private void UpdateCell()
         {

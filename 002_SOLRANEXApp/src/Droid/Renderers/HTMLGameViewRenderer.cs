@@ -43,6 +43,14 @@ namespace SOLRANEX.App.Droid.Renderers
                 return;
             }
 
+            // The helpers go into the page that has just loaded; a script sent before the load
+            // would run on the document that the load replaces.
+            using (StreamReader sr = new StreamReader(Android.App.Application.Context.Assets.Open("HtmlGameJavascript.js")))
+            {
+                string inject_js = sr.ReadToEnd();
+                view.LoadUrl("javascript: " + inject_js);
+            }
+
             this._renderer.Element.Navigated(true);
 
             base.OnPageFinished(view, url);
@@ -88,12 +96,6 @@ namespace SOLRANEX.App.Droid.Renderers
             {
                 Control.AddJavascriptInterface(new HTMLGameBridge(this), "HTMLGameBridge");
                 Control.LoadUrl(Element.Source);
-
-                using (StreamReader sr = new StreamReader(Android.App.Application.Context.Assets.Open("HtmlGameJavascript.js")))
-                {
-                    string inject_js = sr.ReadToEnd();
-                    Control.LoadUrl("javascript: " + inject_js);
-                }
                 e.NewElement.JavascriptRequest.Executed += Exectue;
             }
         }
@@ -128,7 +130,7 @@ namespace SOLRANEX.App.Droid.Renderers
             HTMLGameViewRenderer target;
 
             if (_HTMLGameViewRenderer != null && _HTMLGameViewRenderer.TryGetTarget(out target))
-                return target.Element.RecievedCommand;
+                return target.Element?.RecievedCommand;
 
             return null;
         }
@@ -152,7 +154,7 @@ namespace SOLRANEX.App.Droid.Renderers
             if (rMsg == null ||  _HTMLGameViewRenderer == null || !_HTMLGameViewRenderer.TryGetTarget(out renderer))
                 return;
            
-            var command = renderer.Element.RecievedCommand;
+            var command = renderer.Element?.RecievedCommand;
 
             if (command == null || !command.CanExecute(rMsg))
                 return;

@@ -23,6 +23,7 @@ namespace SOLRANEX.App.Droid.Renderers
                 Control.Settings.DisplayZoomControls = false;
                 Control.Settings.SetSupportZoom(true);
                 Control.Settings.AllowFileAccess = true;
+                MessagingCenter.Unsubscribe<object, bool>(this, "zoom");
                 MessagingCenter.Subscribe<object, bool>(this, "zoom", (sender1, arg) =>
                 {
                     Control.Settings.SetSupportZoom(arg);

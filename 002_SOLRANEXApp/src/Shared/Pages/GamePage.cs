@@ -32,6 +32,8 @@ namespace SOLRANEX.App.Shared.Pages
         private GameLoadingView _GameLoadingView;
         private Grid _Layout;
         private ExWebView _WebView = null;
+        private EventHandler _OnSleep;
+        private EventHandler _OnResume;
 
         #endregion
 
@@ -72,14 +74,14 @@ namespace SOLRANEX.App.Shared.Pages
 
 
             // App sleep and resume replay the disappear and appear lifecycle, so hardware
-            // acceleration is set again on return. These handlers are never removed, so they act
-            // only while this page is the one shown.
-            App.Instance.OnSleepEvent += (object sender, EventArgs e) =>
+            // acceleration is set again on return. These handlers act only while this page is the
+            // one shown, and are removed when the page leaves the navigation stack.
+            App.Instance.OnSleepEvent += _OnSleep = (object sender, EventArgs e) =>
             {
                 if (App.Instance.MainPage.Navigation.NavigationStack.LastOrDefault() == this)
                     OnDisappearing();
             };
-            App.Instance.OnResumeEvent += (object sender, EventArgs e) =>
+            App.Instance.OnResumeEvent += _OnResume = (object sender, EventArgs e) =>
             {
                 if (App.Instance.MainPage.Navigation.NavigationStack.LastOrDefault() == this)
                     OnAppearing();
@@ -108,6 +110,17 @@ namespace SOLRANEX.App.Shared.Pages
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+
+            if (Parent == null)
+            {
+                App.Instance.OnSleepEvent -= _OnSleep;
+                App.Instance.OnResumeEvent -= _OnResume;
+            }
         }
 
         /// <summary>

@@ -143,6 +143,9 @@ namespace SOLRANEX.App.Shared.Pages
                     return;
                 }
 
+                // An empty message or a JSON null gives no object and is ignored.
+                if (result == null) return;
+
                 // A missing or non-string "action" becomes empty or null, and either one falls to
                 // the default case and is ignored.
                 var action = result.ContainsKey("action") ? result["action"] as string : "";

@@ -162,6 +162,9 @@ namespace SOLRANEX.App.Shared.Pages
                     return;
                 }
 
+                // An empty message or a JSON null gives no object and is ignored.
+                if (json == null) return;
+
                 // A missing "action" becomes an empty string, which no case matches, so the
                 // message is ignored. A non-string action also becomes null and is ignored.
                 string act = json.ContainsKey("action") ? json["action"] as string : "";

@@ -438,8 +438,8 @@ namespace SOLRANEX.App.Shared.ViewModels
                             {
                                 
                                 title = heading = "Locked Account";
-                                EntryCommand.ChangeCanExecute();
                                 AccountIsUnlocked = false;
+                                EntryCommand.ChangeCanExecute();
                                 SubmitButtonEnabled = false;
                                 EntryCode = "";
                                 GameNumber = "";

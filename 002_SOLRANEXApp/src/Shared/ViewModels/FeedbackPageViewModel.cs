@@ -128,9 +128,18 @@ namespace SOLRANEX.App.Shared.ViewModels
 
             if (SOLRANEXContract.Validate(!string.IsNullOrWhiteSpace(Name), MissingData, "The Name field is required."))
             {
-                // The 250 ms timeout bounds the match time; a timeout throws instead of returning
-                // false.
-                if (SOLRANEXContract.Validate(!string.IsNullOrEmpty(Email) && Regex.IsMatch(Email, @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250)), MissingData, "A valid email is required."))
+                // The 250 ms timeout bounds the match time; a match that runs out of time counts
+                // as an invalid address.
+                bool validEmail;
+                try
+                {
+                    validEmail = !string.IsNullOrEmpty(Email) && Regex.IsMatch(Email, @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
+                }
+                catch (RegexMatchTimeoutException)
+                {
+                    validEmail = false;
+                }
+                if (SOLRANEXContract.Validate(validEmail, MissingData, "A valid email is required."))
                 {
                     if (SOLRANEXContract.Validate(!string.IsNullOrWhiteSpace(Subject), MissingData, "The Subject field is required."))
                     {

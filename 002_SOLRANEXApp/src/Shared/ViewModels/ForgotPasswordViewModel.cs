@@ -70,8 +70,8 @@ namespace SOLRANEX.App.Shared.ViewModels
             string title = "Error";
             string message = "We are currently having difficulty connecting to the server. Please try again soon.";
             string button = "Close";
-                // Same pattern as the feedback screen but with no match timeout.
-                if (string.IsNullOrEmpty(Email) || !Regex.IsMatch(Email, @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$"))
+                // Same pattern and case rule as the feedback screen but with no match timeout.
+                if (string.IsNullOrEmpty(Email) || !Regex.IsMatch(Email, @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$", RegexOptions.IgnoreCase))
                     await Application.Current.MainPage.DisplayAlert(title, "Please enter a valid email.", button);
                 else
                 {

@@ -448,6 +448,8 @@ namespace SOLRANEX.App.Shared.ViewModels
 					{
 						case "fun":
 							_GameId = 0;
+							// The loaded game is let go so that the fetch may run.
+							Current = null;
 							if(FetchCommand != null)
 							{
 								if (FetchCommand.CanExecute(null))
@@ -495,8 +497,8 @@ namespace SOLRANEX.App.Shared.ViewModels
 					bool music = response.Data["music"].ToString() == "1" ? true : false;
 					bool effect = response.Data["effects"].ToString() == "1" ? true : false;
 					// Analytics fire only when the value actually changes compared with the cached
-					// setting.
-					if(settings.Get<bool>("MusicToggle", false) != music)
+					// setting, which is on when nothing is cached.
+					if(settings.Get<bool>("MusicToggle", true) != music)
                     {
 						string eventName = $"Music Toggle";
 						Dictionary<string, string> data = new Dictionary<string, string>
@@ -505,7 +507,7 @@ namespace SOLRANEX.App.Shared.ViewModels
 						};
 						SOLRANEXApplication.TrackEvent(eventName, data);
 					}
-					if(settings.Get<bool>("SfxToggle", false) != effect)
+					if(settings.Get<bool>("SfxToggle", true) != effect)
                     {
 						string eventName = $"Sfx Toggle";
 						Dictionary<string, string> data = new Dictionary<string, string>
@@ -536,8 +538,7 @@ namespace SOLRANEX.App.Shared.ViewModels
 		private string _GetPageUrl()
 		{
 			var settings = Resolver.Resolve<ICachingService>();
-			// Both toggles default to on here, while updateSettings compares against a default of
-			// off.
+			// Both toggles default to on here, as in updateSettings.
 			var music = settings.Get<bool>("MusicToggle", true) ? '1' : '0';
 			var sound = settings.Get<bool>("SfxToggle", true) ? '1' : '0';
 			return AppConfig.RemotePageGameURL + "&music=" + music + "&sound=" + sound;

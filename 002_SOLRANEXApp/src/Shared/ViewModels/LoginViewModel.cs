@@ -151,6 +151,10 @@ namespace SOLRANEX.App.Shared.ViewModels
                             SOLRANEXApplication.DisplayAlert(title, message, "Close");
                         }
                     }
+                    else
+                    {
+                        SOLRANEXApplication.DisplayAlert(title, message, "Close");
+                    }
 
                 }
             }

@@ -98,6 +98,7 @@ namespace SOLRANEX.App.Shared.ViewModels
 						// Skipped after the session expires, but the busy state still resets
 						// below.
 						if (App.Instance.IsExpired) break;
+						SOLRANEXApplication.PageView("Account History");
 						SOLRANEXApplication.TrackEvent("ACCOUNT_HISTORY");
 						if (gameNavPage != null)
 						{
@@ -114,7 +115,6 @@ namespace SOLRANEX.App.Shared.ViewModels
 						await Navigation.PopAsync(true);
 						break;
 					case "Feedback":
-						SOLRANEXApplication.PageView("Account History");
 						SOLRANEXApplication.PageView("Feedback");
 						if (gameNavPage != null)
                         {

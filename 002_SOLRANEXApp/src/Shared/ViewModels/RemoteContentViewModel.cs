@@ -75,7 +75,7 @@ namespace SOLRANEX.App.Shared.ViewModels
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         IsLoading = true;
-                        DownloadImage(url);
+                        await DownloadImage(url);
                         IsLoading = false;
                     });
                     break;
@@ -230,7 +230,7 @@ namespace SOLRANEX.App.Shared.ViewModels
             IsLoading = true;
         }
 
-        public async void DownloadImage(string URL)
+        public async Task DownloadImage(string URL)
         {
 
             bool check = await Application.Current.MainPage.DisplayAlert("Download", "Do you want to save image? ", "No", "Yes");
@@ -253,7 +253,7 @@ namespace SOLRANEX.App.Shared.ViewModels
                     {
                         for (int i = 0; i < replace.Length % 4; i++)
                         {
-                            replace = replace + "a";
+                            replace = replace + "=";
                         }
                     }
 

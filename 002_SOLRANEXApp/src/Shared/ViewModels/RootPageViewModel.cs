@@ -197,7 +197,7 @@ namespace SOLRANEX.App.Shared.ViewModels
             set => this.SetProperty(ref this._MenuItems, value);
         }
 
-        private Group<MasterItem> _Apps = null;
+        private Group<MasterItem> _Apps = new Group<MasterItem>();
         private Group<MasterItem> _Pages = null;
 
         private string _MusicImageSource = null;
@@ -335,8 +335,7 @@ namespace SOLRANEX.App.Shared.ViewModels
         private void SetAudioButtonImages()
         {
             var cachingService = Resolver.Resolve<ICachingService>();
-            // When nothing is stored, the images default to "on" here. _GetPageUrl instead
-            // defaults to "off" for unset values.
+            // When nothing is stored, the images default to "on" here, as _GetPageUrl does.
             var music = cachingService.Get<bool>("MusicToggle", true);
             var sfx = cachingService.Get<bool>("SfxToggle", true);
             this.MusicImageSource = music ? "btn_music_on.png" : "btn_music_off.png";
@@ -363,24 +362,24 @@ namespace SOLRANEX.App.Shared.ViewModels
                     }
                 }
 
-                // This reset is inside the try block, so an exception leaves IsLoading set to
-                // true.
                 this.IsLoading = false;
                 this.LoadAppsCommand.ChangeCanExecute();
             }
             catch (Exception ex)
             {
                 SOLRANEXApplication.LogException(ex);
+                this.IsLoading = false;
+                this.LoadAppsCommand.ChangeCanExecute();
             }
         }
 
         private string _GetPageUrl()
         {
             var cachingService = Resolver.Resolve<ICachingService>();
-            // The defaults here are false, unlike SetAudioButtonImages. A user who never toggled
-            // will see "on" buttons but the game gets 0.
-            string music = cachingService.Get<bool>("MusicToggle", false) ? "1" : "0";
-            string sfx = cachingService.Get<bool>("SfxToggle", false) ? "1" : "0";
+            // The defaults are on, as in SetAudioButtonImages, so the game gets what the buttons
+            // show.
+            string music = cachingService.Get<bool>("MusicToggle", true) ? "1" : "0";
+            string sfx = cachingService.Get<bool>("SfxToggle", true) ? "1" : "0";
 
             // For example, with music on and sound effects off this appends "&music=1&sound=0" to
             // the game URL.
@@ -400,13 +399,13 @@ namespace SOLRANEX.App.Shared.ViewModels
                     {
                         AppInfo info = obj.Data as AppInfo;
                         // The platform name is lowercased to match the keys, for example
-                        // "android". Schemas are preferred over app links whenever Schemas is not
-                        // null, even when the key is missing.
+                        // "android". Schemas are preferred over app links; an app link is used
+                        // when Schemas lacks the platform's key.
                         string platform = Xamarin.Forms.Device.RuntimePlatform.ToLower();
                         if (info.Schemas != null)
                         {
                             string url = null;
-                            if (info.Schemas.TryGetValue(platform, out url))
+                            if (info.Schemas.TryGetValue(platform, out url) || (info.AppLinks != null && info.AppLinks.TryGetValue(platform, out url)))
                             {
                                 _ = Xamarin.Essentials.Launcher.TryOpenAsync(url);
                             }

@@ -9,21 +9,20 @@ namespace SOLRANEX.Forms.Templates.Inputs.Fields
     public abstract class AField<T> : ContentView
     {
         /// <summary>
-        /// Defaults are copied from Label so an unset field looks like a plain Label. These
-        /// properties have no change callback, so values reach _Label or _Layout only through the
-        /// CLR setters below.
+        /// Defaults are copied from Label so an unset field looks like a plain Label. Each change,
+        /// whether from a setter, markup, a style or a binding, is pushed onto _Label or _Layout.
         /// </summary>
-        public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create( "FontAttributes", typeof( FontAttributes ), typeof( AField<T> ), Label.FontAttributesProperty.DefaultValue );
+        public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create( "FontAttributes", typeof( FontAttributes ), typeof( AField<T> ), Label.FontAttributesProperty.DefaultValue, propertyChanged: ( bindable, oldValue, newValue ) => ( ( AField<T> ) bindable )._Label.FontAttributes = ( FontAttributes ) newValue );
 
-        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create( "FontSize", typeof( double ), typeof( AField<T> ), Label.FontSizeProperty.DefaultValue );
+        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create( "FontSize", typeof( double ), typeof( AField<T> ), Label.FontSizeProperty.DefaultValue, propertyChanged: ( bindable, oldValue, newValue ) => ( ( AField<T> ) bindable )._Label.FontSize = ( double ) newValue );
 
-        public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create( "HorizontalTextAlignment", typeof( TextAlignment ), typeof( AField<T> ), Label.HorizontalTextAlignmentProperty.DefaultValue );
+        public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create( "HorizontalTextAlignment", typeof( TextAlignment ), typeof( AField<T> ), Label.HorizontalTextAlignmentProperty.DefaultValue, propertyChanged: ( bindable, oldValue, newValue ) => ( ( AField<T> ) bindable )._Label.HorizontalTextAlignment = ( TextAlignment ) newValue );
 
-        public static readonly BindableProperty OrientationProperty = BindableProperty.Create( "Orientation", typeof( StackOrientation ), typeof( AField<T> ), StackOrientation.Vertical );
+        public static readonly BindableProperty OrientationProperty = BindableProperty.Create( "Orientation", typeof( StackOrientation ), typeof( AField<T> ), StackOrientation.Vertical, propertyChanged: ( bindable, oldValue, newValue ) => ( ( AField<T> ) bindable )._Layout.Orientation = ( StackOrientation ) newValue );
 
-        public static readonly BindableProperty TextProperty = BindableProperty.Create( "Text", typeof( string ), typeof( AField<T> ), Label.TextProperty.DefaultValue );
+        public static readonly BindableProperty TextProperty = BindableProperty.Create( "Text", typeof( string ), typeof( AField<T> ), Label.TextProperty.DefaultValue, propertyChanged: ( bindable, oldValue, newValue ) => ( ( AField<T> ) bindable )._Label.Text = ( string ) newValue );
 
-        public static readonly BindableProperty TextColorProperty = BindableProperty.Create( "TextColor", typeof( Color ), typeof( AField<T> ), Label.TextColorProperty.DefaultValue );
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create( "TextColor", typeof( Color ), typeof( AField<T> ), Label.TextColorProperty.DefaultValue, propertyChanged: ( bindable, oldValue, newValue ) => ( ( AField<T> ) bindable )._Label.TextColor = ( Color ) newValue );
 
         /// <summary>
         /// TwoWay so edits reach a bound source. The callback passes both the old and the new value

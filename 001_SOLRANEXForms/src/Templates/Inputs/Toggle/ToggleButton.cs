@@ -12,9 +12,9 @@ namespace SOLRANEX.Forms.Templates.Inputs.Toggle
 	{
 		/// <summary>
 		/// Any change repaints the button, whether it comes from a click or from code. Toggled is
-		/// raised only for clicks.
+		/// raised only for clicks. TwoWay, so a click also reaches a bound source.
 		/// </summary>
-		public static readonly BindableProperty IsToggledProperty = BindableProperty.Create( "IsToggled", typeof( bool ), typeof( ToggleButton ), false, BindingMode.OneWay, null,
+		public static readonly BindableProperty IsToggledProperty = BindableProperty.Create( "IsToggled", typeof( bool ), typeof( ToggleButton ), false, BindingMode.TwoWay, null,
 			( bindableObject, oldValue, newValue ) =>
 			{
 				var self = ( ToggleButton ) bindableObject;

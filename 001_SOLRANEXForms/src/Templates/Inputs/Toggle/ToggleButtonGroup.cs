@@ -53,6 +53,9 @@ namespace SOLRANEX.Forms.Templates.Inputs.Toggle
             ( bindable, oldValue, newValue ) =>
             {
                 var self = ( ToggleButtonGroup ) bindable;
+                // The group stops following the collection it no longer shows.
+                if ( oldValue is INotifyCollectionChanged )
+                    ( ( INotifyCollectionChanged ) oldValue ).CollectionChanged -= self.ItemSourceCollectionChanged;
                 self.ItemsSourceChanged();
             }, defaultValueCreator: bindable => new ObservableCollection<string>() );
 
@@ -198,6 +201,9 @@ namespace SOLRANEX.Forms.Templates.Inputs.Toggle
                 index++;
             }
 
+            // Unsubscribed first, so a rebuild of the same collection follows it only once.
+            if ( ItemsSource is INotifyCollectionChanged )
+                ( ( INotifyCollectionChanged ) ItemsSource ).CollectionChanged -= ItemSourceCollectionChanged;
             if ( ItemsSource is INotifyCollectionChanged )
                 ( ( INotifyCollectionChanged ) ItemsSource ).CollectionChanged += ItemSourceCollectionChanged;
         }

@@ -11,7 +11,7 @@ namespace SOLRANEX.App.Shared.Services.DebugInfo
         {
             get
             {
-                return typeof(DebugLoggingService);
+                return typeof(IDebugLoggingService);
             }
         }
 
