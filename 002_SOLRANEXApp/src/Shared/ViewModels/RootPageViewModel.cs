@@ -361,13 +361,13 @@ namespace SOLRANEX.App.Shared.ViewModels
                         this._Apps.Add(item);
                     }
                 }
-
-                this.IsLoading = false;
-                this.LoadAppsCommand.ChangeCanExecute();
             }
             catch (Exception ex)
             {
                 SOLRANEXApplication.LogException(ex);
+            }
+            finally
+            {
                 this.IsLoading = false;
                 this.LoadAppsCommand.ChangeCanExecute();
             }
